@@ -1,0 +1,563 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using System.Collections;
+
+[Serializable]
+public class GUINavegation : MonoBehaviour
+{
+	public GUIStyle NameStyle1;
+	public GUIStyle NameStyle2;
+	public GUIStyle TitleStyle;
+	public GUIStyle ScoreGray;
+	public GUIStyle ScoreWhite;
+	[NonSerialized]
+	public static int score1;
+	[NonSerialized]
+	public static int score2;
+	[NonSerialized]
+	public static int rounds1;
+	[NonSerialized]
+	public static int rounds2;
+	[NonSerialized]
+	public static int turns1;
+	[NonSerialized]
+	public static int turns2;
+	[NonSerialized]
+	public static int tempscore;
+	public bool messagenabler;
+	[NonSerialized]
+	public static int currentplayer = 1;
+	[NonSerialized]
+	public static string gamestate = "RESTART";
+	[NonSerialized]
+	public static bool finished;
+	[NonSerialized]
+	public static bool isStalemate;
+	[NonSerialized]
+	public static bool isSurrender;
+	[NonSerialized]
+	public static string winner;
+	[NonSerialized]
+	public static string gamebutton;
+	[NonSerialized]
+	public static string chatLog = string.Empty;
+	[NonSerialized]
+	public static bool showchat;
+	[NonSerialized]
+	public static bool gameStarted;
+	public Rect chatwindowRect;
+	private string myText = string.Empty;
+	private bool isPlayerSurrender;
+	private string gamebuttontitle;
+	public GUIStyle chatStyle;
+	public GUISkin skinleft;
+	public GUISkin skincenter;
+	public GUISkin skinright;
+	public GUISkin skinalone;
+	public GUISkin skinrest;
+	public GUISkin chatskin;
+	public GUIStyle CustomText;
+	private bool loading;
+	
+	public virtual void Start ()
+	{
+		chatLog = string.Empty;
+		chatwindowRect = new Rect (1, 1, 200, 240);
+		messagenabler = true;
+		finished = false;
+		isStalemate = false;
+		isSurrender = false;
+		isPlayerSurrender = false;
+		winner = string.Empty;
+		showchat = false;
+	}
+	
+	public virtual void Update ()
+	{
+		if (showchat && (Input.GetKeyDown ("return") || Input.GetKeyDown ("enter")) && myText != string.Empty) {
+			SendChatMsg ();
+		}
+	}
+	
+	public virtual void OnGUI ()
+	{
+		// The GUI is laid out in a virtual space GUISettingss.widthLimit units wide and scaled
+		// uniformly by screen width. With a limit of 1280 on a 640-wide screen, the scale is 0.5
+		// on both axes.
+		GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.AngleAxis (0f, new Vector3 (0f, 1f, 0f)), new Vector3 ((float)Screen.width / (float)GUISettingss.widthLimit * 1f, (float)Screen.width / (float)GUISettingss.widthLimit * 1f, 1f));
+		int widthLimit = GUISettingss.widthLimit;
+		// This is the virtual height that keeps the screen's aspect ratio. With a limit of 1280 on
+		// a 640x480 screen, it is 1280*480/640 = 960. Dialogs are centred on half of it.
+		int num = GUISettingss.widthLimit * Screen.height / Screen.width;
+		if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin && gameStarted) {
+			GUI.skin = skinleft;
+			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 240), 0f, 160f, 60f), "Chat")) {
+				showchat = !showchat;
+			}
+			GUI.skin = skincenter;
+			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 80), 0f, 160f, 60f), "Surrender")) {
+				isPlayerSurrender = true;
+			}
+			GUI.skin = skinright;
+			if (GUI.Button (new Rect ((float)(widthLimit / 2 + 80), 0f, 160f, 60f), "Logout")) {
+				StopGame ();
+				Application.LoadLevel ("Settings");
+			}
+		} else if (GUISettingss.selectionMode != 2) {
+			if (Application.loadedLevelName == "Game") {
+				gamebuttontitle = "New Game";
+			} else {
+				gamebuttontitle = "Game";
+			}
+			bool enabled = RuntimeServices.ToBool (ChessManager.turnComplete);
+			if (enabled) {
+				enabled = GUISettingss.chessEngine.IsFinished;
+			}
+			GUI.enabled = enabled;
+			GUI.skin = skinleft;
+			// The click is checked again even though GUI.enabled already greys the button out.
+			// This stops a new game from starting while the computer is to move or the engine is
+			// still busy.
+			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 320), 0f, 160f, 60f), gamebuttontitle) && !GUISettingss.chessEngine.GameTurn.Contains ("computer") && RuntimeServices.ToBool (ChessManager.turnComplete) && GUISettingss.chessEngine.IsFinished) {
+				GUISettingss.startNewGame = false;
+				GUISettingss.gameReady = false;
+				if (gamebuttontitle == "New Game") {
+					GUISettingss.chessEngine.StopThread ();
+					GUISettingss.startNewGame = true;
+					GUISettingss.chessEngine.Restart ();
+					GUISettingss.playList.Clear ();
+					GUISettingss.auxPlayList.Clear ();
+					GUISettingss.sanPlayList.Clear ();
+					GUISettingss.sanAuxPlayList.Clear ();
+					GUISettingss.playTimes = new float[2];
+					GUISettingss.printedList = string.Empty;
+					GUISettingss.round++;
+					GUISettingss.isLoadedMatch = false;
+					GUISettingss.canSave = true;
+				} else if (GUISettingss.oldPlayer1 != GUISettingss.player1 || GUISettingss.oldPlayer2 != GUISettingss.player2 || GUISettingss.oldColorPlayer1 != GUISettingss.colorPlayer1 || GUISettingss.oldColorPlayer2 != GUISettingss.colorPlayer2 || gamestate == "RESTART") {
+					GUISettingss.chessEngine.StopThread ();
+					GUISettingss.isLoadedMatch = false;
+					GUISettingss.canSave = true;
+					GUISettingss.startNewGame = true;
+					GUISettingss.chessEngine.myColor = string.Empty;
+					GUISettingss.chessEngine.isAgainstComputer = false;
+					GUISettingss.chessEngine.Restart ();
+					if (GUISettingss.selectionMode == 1) {
+						GUISettingss.chessEngine.GameTurn = "white";
+						GUISettingss.colorPlayer1 = "white";
+						GUISettingss.colorPlayer2 = "black";
+					} else if (GUISettingss.selectionMode == 0) {
+						GUISettingss.chessEngine.isAgainstComputer = true;
+						if (GUISettingss.colorSelection == 0) {
+							GUISettingss.chessEngine.myColor = "computerBlack";
+							GUISettingss.chessEngine.GameTurn = "white";
+							GUISettingss.colorPlayer1 = "white";
+							GUISettingss.colorPlayer2 = "black";
+							GUISettingss.player2 = "Computer";
+						} else {
+							// When the computer plays white, it takes the player1 slot and the
+							// human moves to player2. For this reason the order of the two
+							// assignments below matters.
+							GUISettingss.chessEngine.GameTurn = "computerWhite";
+							GUISettingss.chessEngine.myColor = "computerWhite";
+							GUISettingss.colorPlayer1 = "black";
+							GUISettingss.colorPlayer2 = "white";
+							GUISettingss.player2 = GUISettingss.player1;
+							GUISettingss.player1 = "Computer";
+						}
+					}
+					// These lists may be null on the first game, so they are created before they
+					// are cleared.
+					if (GUISettingss.playList == null) {
+						GUISettingss.playList = new UnityScript.Lang.Array ();
+					}
+					if (GUISettingss.auxPlayList == null) {
+						GUISettingss.auxPlayList = new UnityScript.Lang.Array ();
+					}
+					if (GUISettingss.sanPlayList == null) {
+						GUISettingss.sanPlayList = new UnityScript.Lang.Array ();
+					}
+					if (GUISettingss.sanAuxPlayList == null) {
+						GUISettingss.sanAuxPlayList = new UnityScript.Lang.Array ();
+					}
+					GUISettingss.playList.Clear ();
+					GUISettingss.auxPlayList.Clear ();
+					GUISettingss.sanPlayList.Clear ();
+					GUISettingss.sanAuxPlayList.Clear ();
+					GUISettingss.playTimes = new float[2];
+					GUISettingss.printedList = string.Empty;
+					// Changing the setup starts the round count over at 1, while "New Game" only
+					// increments it.
+					GUISettingss.round = 1;
+				}
+				StartCoroutine (LoadGame ());
+			}
+			GUI.skin = skincenter;
+			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 160), 0f, 160f, 60f), "Settings")) {
+				// The current players and colours are taken as a snapshot before leaving. The Game
+				// button compares against this snapshot to decide whether a reset is needed.
+				SetOldValues ();
+				if (!GUISettingss.chessEngine.GameTurn.Contains ("computer") && RuntimeServices.ToBool (ChessManager.turnComplete) && GUISettingss.chessEngine.IsFinished) {
+					GUISettingss.chessEngine.StopThread ();
+					GUISettingss.isLoadedMatch = false;
+					Application.LoadLevel ("Settings");
+				}
+				// This is set even when the guard blocks leaving the scene. The Instructions and
+				// About buttons set it only on success.
+				gamestate = "CONTINUE";
+			}
+			if (GUI.Button (new Rect ((float)(widthLimit / 2), 0f, 160f, 60f), "Instructions")) {
+				SetOldValues ();
+				if (!GUISettingss.chessEngine.GameTurn.Contains ("computer") && RuntimeServices.ToBool (ChessManager.turnComplete) && GUISettingss.chessEngine.IsFinished) {
+					GUISettingss.chessEngine.StopThread ();
+					GUISettingss.isLoadedMatch = false;
+					Application.LoadLevel ("Instructions");
+					gamestate = "CONTINUE";
+				}
+			}
+			GUI.skin = skinright;
+			if (GUI.Button (new Rect ((float)(widthLimit / 2 + 160), 0f, 160f, 60f), "About")) {
+				SetOldValues ();
+				if (!GUISettingss.chessEngine.GameTurn.Contains ("computer") && RuntimeServices.ToBool (ChessManager.turnComplete) && GUISettingss.chessEngine.IsFinished) {
+					GUISettingss.chessEngine.StopThread ();
+					GUISettingss.isLoadedMatch = false;
+					Application.LoadLevel ("About");
+					gamestate = "CONTINUE";
+				}
+			}
+			GUI.skin = skincenter;
+			// The one-item SelectionGrid sits over the button of the active screen and marks it as
+			// selected.
+			if (Application.loadedLevelName == "Settings") {
+				GUI.SelectionGrid (new Rect ((float)(widthLimit / 2 - 160), 0f, 160f, 60f), 0, new string[] {
+					"Settings"
+				}, 1);
+			}
+			if (Application.loadedLevelName == "Instructions") {
+				GUI.SelectionGrid (new Rect ((float)(widthLimit / 2), 0f, 160f, 60f), 0, new string[] {
+					"Instructions"
+				}, 1);
+			}
+			GUI.skin = skinright;
+			if (Application.loadedLevelName == "About") {
+				GUI.SelectionGrid (new Rect ((float)(widthLimit / 2 + 160), 0f, 160f, 60f), 0, new string[] {
+					"About"
+				}, 1);
+			}
+		}
+		GUI.enabled = true;
+		GUI.skin = skinalone;
+		if (showchat && GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin) {
+			chatwindowRect = GUI.Window (0, chatwindowRect, ChatWindow, "Chat");
+		}
+		// The surrender dialogs, the end-of-match dialogs and the loading label are drawn in every
+		// mode. Only the chat window needs online play.
+		if (isPlayerSurrender && messagenabler) {
+			GUI.Label (new Rect ((float)(widthLimit / 2 - 200), (float)(num / 2 - 150), 400f, 300f), string.Empty, "box");
+			GUI.Label (new Rect ((float)(widthLimit / 2 - 150), (float)(num / 2 - 100), 300f, 200f), "Are you sure you want to give up the match?");
+			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 100), (float)(num / 2 + 60), 80f, 60f), "No")) {
+				isPlayerSurrender = false;
+			}
+			if (GUI.Button (new Rect ((float)(widthLimit / 2 + 20), (float)(num / 2 + 60), 80f, 60f), "Yes")) {
+				finished = true;
+				isPlayerSurrender = false;
+				// The local player gave up, so the opponent is recorded as the winner before the
+				// surrender is sent to the server.
+				winner = GUIQuabetix.opponent;
+				StartCoroutine (SendMsg ("Send Surrender message from " + GUIQuabetix.username + " to " + GUIQuabetix.opponent));
+			}
+		}
+		if (isSurrender && messagenabler) {
+			GUI.Label (new Rect ((float)(widthLimit / 2 - 200), (float)(num / 2 - 150), 400f, 300f), string.Empty, "box");
+			GUI.Label (new Rect ((float)(widthLimit / 2 - 150), (float)(num / 2 - 100), 300f, 200f), "Is appears that " + winner + " will win this match.\n\nDo you want to continue playing?");
+			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 100), (float)(num / 2 + 60), 80f, 60f), "Yes")) {
+				isSurrender = false;
+			}
+			if (GUI.Button (new Rect ((float)(widthLimit / 2 + 20), (float)(num / 2 + 60), 80f, 60f), "No")) {
+				finished = true;
+				isSurrender = false;
+				StartCoroutine (SendMsg ("Send Surrender message from " + GUIQuabetix.username + " to " + GUIQuabetix.opponent));
+			}
+		}
+		if (finished && !isStalemate && messagenabler) {
+			GUI.Label (new Rect ((float)(widthLimit / 2 - 200), (float)(num / 2 - 150), 400f, 300f), string.Empty, "box");
+			GUI.Label (new Rect ((float)(widthLimit / 2 - 150), (float)(num / 2 - 100), 300f, 200f), winner + " is the winner.\n\nDo you want to start a new game?");
+			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 100), (float)(num / 2 + 60), 80f, 60f), "Yes")) {
+				finished = false;
+				// The round is credited to the winner, and the loser moves first in the next game.
+				if (winner == GUISettingss.player1) {
+					rounds1++;
+					currentplayer = 2;
+				} else {
+					rounds2++;
+					currentplayer = 1;
+				}
+				// In online play the two players swap slots for the rematch. The one who was
+				// player1 becomes player2 and does not move first.
+				if (GUISettingss.selectionMode == 2) {
+					if (GUISettingss.player1 == GUIQuabetix.username) {
+						GUISettingss.player2 = GUIQuabetix.username;
+						GUISettingss.player1 = GUIQuabetix.opponent;
+						GUISettingss.isMyTurn = false;
+					} else {
+						GUISettingss.player1 = GUIQuabetix.username;
+						GUISettingss.player2 = GUIQuabetix.opponent;
+						GUISettingss.isMyTurn = true;
+					}
+				}
+				GUISettingss.startNewGame = true;
+				gamestate = "RESTART";
+				GUISettingss.chessEngine.Restart ();
+				GUISettingss.playTimes = new float[2];
+				GUISettingss.auxPlayList.Clear ();
+				GUISettingss.playList.Clear ();
+				GUISettingss.sanPlayList.Clear ();
+				GUISettingss.sanAuxPlayList.Clear ();
+				GUISettingss.round++;
+				// The current scene is reloaded so the board is rebuilt from the reset engine
+				// state.
+				Application.LoadLevel (Application.loadedLevelName);
+			}
+			if (GUI.Button (new Rect ((float)(widthLimit / 2 + 20), (float)(num / 2 + 60), 80f, 60f), "No")) {
+				finished = true;
+				// Clearing messagenabler hides every dialog of this component until Start runs
+				// again after a scene load.
+				messagenabler = false;
+				if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin) {
+					StopGame ();
+				}
+				GUISettingss.chessEngine.Restart ();
+				GUISettingss.playTimes = new float[2];
+				GUISettingss.auxPlayList.Clear ();
+				GUISettingss.playList.Clear ();
+				GUISettingss.sanPlayList.Clear ();
+				GUISettingss.sanAuxPlayList.Clear ();
+				GUISettingss.round = 1;
+				Application.LoadLevel ("Settings");
+			}
+		}
+		// A draw credits no round and leaves currentplayer unchanged. The rest matches the win
+		// dialog.
+		if (finished && isStalemate && messagenabler) {
+			GUI.Label (new Rect ((float)(widthLimit / 2 - 200), (float)(num / 2 - 150), 400f, 300f), string.Empty, "box");
+			GUI.Label (new Rect ((float)(widthLimit / 2 - 150), (float)(num / 2 - 100), 300f, 200f), "The match ended in draw.\n\nDo you want to start a new game?");
+			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 100), (float)(num / 2 + 60), 80f, 60f), "Yes")) {
+				finished = false;
+				isStalemate = false;
+				if (GUISettingss.selectionMode == 2) {
+					if (GUISettingss.player1 == GUIQuabetix.username) {
+						GUISettingss.player2 = GUIQuabetix.username;
+						GUISettingss.player1 = GUIQuabetix.opponent;
+						GUISettingss.isMyTurn = false;
+					} else {
+						GUISettingss.player1 = GUIQuabetix.username;
+						GUISettingss.player2 = GUIQuabetix.opponent;
+						GUISettingss.isMyTurn = true;
+					}
+				}
+				GUISettingss.startNewGame = true;
+				gamestate = "RESTART";
+				GUISettingss.chessEngine.Restart ();
+				GUISettingss.playTimes = new float[2];
+				GUISettingss.auxPlayList.Clear ();
+				GUISettingss.playList.Clear ();
+				GUISettingss.sanPlayList.Clear ();
+				GUISettingss.sanAuxPlayList.Clear ();
+				GUISettingss.round++;
+				Application.LoadLevel (Application.loadedLevelName);
+			}
+			if (GUI.Button (new Rect ((float)(widthLimit / 2 + 20), (float)(num / 2 + 60), 80f, 60f), "No")) {
+				finished = true;
+				isStalemate = false;
+				messagenabler = false;
+				if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin) {
+					StopGame ();
+				}
+				GUISettingss.chessEngine.Restart ();
+				GUISettingss.playTimes = new float[2];
+				GUISettingss.auxPlayList.Clear ();
+				GUISettingss.playList.Clear ();
+				GUISettingss.sanPlayList.Clear ();
+				GUISettingss.sanAuxPlayList.Clear ();
+				GUISettingss.round = 1;
+				Application.LoadLevel ("Settings");
+			}
+		}
+		// The label is shown between the LoadGame request and the arrival of the Game scene.
+		if (loading && Application.loadedLevelName != "Game") {
+			GUI.Label (new Rect ((float)(widthLimit - 160), (float)(num - 50), 160f, 50f), "Loading...", CustomText);
+		}
+	}
+	
+	public virtual void ChatWindow (int windowID)
+	{
+		GUI.skin = chatskin;
+		// The log area leaves 85 units at the bottom for the input row, which is 50 units tall and
+		// starts 55 units above the bottom edge.
+		GUI.Label (new Rect (5f, 30f, chatwindowRect.width - 10f, chatwindowRect.height - 85f), chatLog);
+		myText = GUI.TextField (new Rect (5f, chatwindowRect.height - 55f, chatwindowRect.width - 60f, 50f), myText);
+		if (GUI.Button (new Rect (chatwindowRect.width - 55f, chatwindowRect.height - 55f, 50f, 50f), "Send") && myText != string.Empty) {
+			SendChatMsg ();
+		}
+		GUI.DragWindow ();
+	}
+	
+	public virtual void SendChatMsg ()
+	{
+		StartCoroutine (SendMsg ("Send Message from " + GUIQuabetix.username + " to " + GUIQuabetix.opponent + " :" + myText));
+		// The sender name is padded with spaces and cut to 8 characters so log entries line up. A
+		// name shorter than 8 is padded, and a longer one is truncated.
+		chatLog = chatLog + "\n" + (GUIQuabetix.username + "        ").Substring (0, 8) + ": " + myText;
+		myText = string.Empty;
+	}
+	
+	/// <summary>
+	/// This posts one line to the chat room script on the server. Failures are only printed, and
+	/// the caller never sees them.
+	/// </summary>
+	public virtual IEnumerator SendMsg (string msg)
+	{
+		WWWForm wWWForm = new WWWForm ();
+		wWWForm.AddField ("ajx_user", GUIQuabetix.userid);
+		wWWForm.AddField ("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
+		wWWForm.AddField ("ajx_last", GUIQuabetix.lastID);
+		wWWForm.AddField ("ajx_zone", 0);
+		wWWForm.AddField ("rnd", 36843314);
+		wWWForm.AddField ("ajx_line", msg);
+		wWWForm.AddField ("ajx_lbiu", "000");
+		wWWForm.AddField ("ajx_lclr", 0);
+		WWW wWW = new WWW (GUIQuabetix.servername + "aroom.php", wWWForm);
+		yield return wWW;
+		if (!string.IsNullOrEmpty (wWW.error)) {
+			print ("Error: " + wWW.error);
+		}
+	}
+	
+	/// <summary>
+	/// Both requests are only started here. showchat and selectionMode change at once, without
+	/// waiting for the server.
+	/// </summary>
+	public virtual void StopGame ()
+	{
+		StartCoroutine (SendMsg ("Stop Game from " + GUIQuabetix.username + " to " + GUIQuabetix.opponent));
+		StartCoroutine (Logout ());
+		showchat = false;
+		// Mode 0 takes the menu bar out of online mode, so from the next frame on it draws the
+		// offline buttons.
+		GUISettingss.selectionMode = 0;
+	}
+	
+	public virtual IEnumerator Logout ()
+	{
+		// The local login state is cleared before the request is sent. The client is logged out
+		// even if the server call fails.
+		GUISettingss.disabled = false;
+		GUIQuabetix.loggedin = false;
+		WWW wWW = new WWW (GUIQuabetix.servername + "logout.php?name=" + GUIQuabetix.userid);
+		yield return wWW;
+		if (!string.IsNullOrEmpty (wWW.error)) {
+			print ("Error: " + wWW.error);
+		}
+	}
+	
+	public virtual void SetOldValues ()
+	{
+		GUISettingss.oldPlayer1 = GUISettingss.player1;
+		GUISettingss.oldPlayer2 = GUISettingss.player2;
+		GUISettingss.tempPlayer = GUISettingss.player1;
+		GUISettingss.prevLevel = GUISettingss.selectionLevel;
+		GUISettingss.oldColorPlayer1 = GUISettingss.colorPlayer1;
+		GUISettingss.oldColorPlayer2 = GUISettingss.colorPlayer2;
+	}
+	
+	public virtual IEnumerator LoadGame ()
+	{
+		loading = true;
+		// Waiting one frame lets OnGUI draw the "Loading..." label before the blocking scene load.
+		yield return null;
+		Application.LoadLevel ("Game");
+	}
+	
+	/// <summary>
+	/// Saving on pause as well as on quit keeps the state on platforms that suspend the app without
+	/// quitting.
+	/// </summary>
+	public virtual void OnApplicationPause (bool tpause)
+	{
+		SavePrefs ();
+	}
+	
+	public virtual void OnApplicationQuit ()
+	{
+		SavePrefs ();
+	}
+	
+	public virtual void SavePrefs ()
+	{
+		// The chess* strings are refreshed from the engine first. Otherwise the values from an
+		// earlier save would be written.
+		SaveChessPreferences ();
+		PlayerPrefs.SetString ("BoardState", GUISettingss.chessBoardState);
+		PlayerPrefs.SetString ("PlayList", GUISettingss.chessPlayList);
+		PlayerPrefs.SetString ("SANPlayList", GUISettingss.chessSANPlayList);
+		PlayerPrefs.SetString ("PlayerTimes", GUISettingss.chessPlayerTimes);
+		PlayerPrefs.SetString ("Passant", GUISettingss.chessPassant);
+		PlayerPrefs.SetString ("Turn", GUISettingss.chessTurn);
+		PlayerPrefs.SetString ("AgainstComputer", GUISettingss.chessAgainstComputer);
+		PlayerPrefs.SetString ("Check", GUISettingss.chessCheck);
+		PlayerPrefs.SetInt ("SelectionMode", GUISettingss.selectionMode);
+		PlayerPrefs.SetInt ("SelectionSet", GUISettingss.selectionSet);
+		PlayerPrefs.SetInt ("SelectionLevel", GUISettingss.selectionLevel);
+		PlayerPrefs.SetString ("Player1", GUISettingss.player1);
+		PlayerPrefs.SetString ("Player2", GUISettingss.player2);
+		PlayerPrefs.SetFloat ("VolumeFX", GUISettingss.volumeFX);
+		PlayerPrefs.SetFloat ("VolumeBG", GUISettingss.volumeBG);
+		// Bools are stored as 0 or 1 integers.
+		PlayerPrefs.SetInt ("Drag", (!GUISettingss.dragnDrop) ? 0 : 1);
+		PlayerPrefs.SetInt ("CanSave", (!GUISettingss.canSave) ? 0 : 1);
+		PlayerPrefs.SetInt ("PieceColor", GUISettingss.colorSelection);
+		PlayerPrefs.SetInt ("Round", GUISettingss.round);
+	}
+	
+	public virtual void SaveChessPreferences ()
+	{
+		GUISettingss.chessBoardState = GUISettingss.chessEngine.GetStateAsString ();
+		GUISettingss.chessPlayList = GetPlaylistAsString ();
+		GUISettingss.chessSANPlayList = GetSanPlaylistAsString ();
+		// The two player times are joined by a dash, for example "12.5-30".
+		GUISettingss.chessPlayerTimes = GUISettingss.playTimes [0].ToString () + "-" + GUISettingss.playTimes [1].ToString ();
+		GUISettingss.chessPassant = GUISettingss.chessEngine.passantSquare.ToString ();
+		GUISettingss.chessTurn = GUISettingss.chessEngine.GameTurn;
+		GUISettingss.chessAgainstComputer = GUISettingss.chessEngine.isAgainstComputer.ToString ();
+		GUISettingss.chessCheck = GUISettingss.chessEngine.InCheck.ToString ();
+	}
+	
+	/// <summary>
+	/// Moves are joined with commas and no trailing comma, for example "e2e4,e7e5". An empty list
+	/// gives an empty string.
+	/// </summary>
+	public virtual string GetPlaylistAsString ()
+	{
+		string text = string.Empty;
+		for (int i = 0; i < GUISettingss.playList.length; i++) {
+			text = text + GUISettingss.playList [i];
+			if (i != GUISettingss.playList.length - 1) {
+				text = text + ",";
+			}
+		}
+		return text;
+	}
+	
+	public virtual string GetSanPlaylistAsString ()
+	{
+		string text = string.Empty;
+		for (int i = 0; i < GUISettingss.sanPlayList.length; i++) {
+			text = text + GUISettingss.sanPlayList [i];
+			if (i != GUISettingss.sanPlayList.length - 1) {
+				text = text + ",";
+			}
+		}
+		return text;
+	}
+}
