@@ -391,10 +391,9 @@ public class GUISettingss : MonoBehaviour {
 
 			chessEngine.isAgainstComputer = false;
 			chessEngine.myColor = string.Empty;
-			// The stored player1 goes into player2 and the stored player2 into player1, as read
-			// from storage.
-			player2 = storage.player1;
-			player1 = storage.player2;
+			// The stored player1 played white and the stored player2 black.
+			player1 = storage.player1;
+			player2 = storage.player2;
 			chessEngine.Restart();
 
 			// The auxiliary lists are cleared before the move lists are rebuilt from the stored

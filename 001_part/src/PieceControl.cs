@@ -18,8 +18,8 @@ public class PieceControl : UnityEngine.MonoBehaviour
 	/// </summary>
 	private float constOffset;
 	/// <summary>
-	/// Never assigned in the shown code, so it keeps its default of zero and ConvertCoordinates
-	/// multiplies by it as it stands.
+	/// Squares per world unit, set in Start: the board's eight squares span twice constOffset.
+	/// ConvertCoordinates multiplies by it.
 	/// </summary>
 	private float constLenght;
 	private float movSpeed;
@@ -63,6 +63,26 @@ public class PieceControl : UnityEngine.MonoBehaviour
 	private UnityEngine.Ray cursorRay;
 	private UnityEngine.RaycastHit hit;
 	private UnityEngine.Vector3 deltaVect;
+	/// <summary>
+	/// ChessManager names the piece after the engine's piece, such as wKnight; its square follows
+	/// from where it stands.
+	/// </summary>
+	public virtual void  Start () {
+	myTransform = transform;
+	board = UnityEngine.GameObject.Find("ChessBoard");
+	boardManager = (ChessManager) board.GetComponent(typeof(ChessManager));
+	camCon = (CameraControl) UnityEngine.Camera.main.GetComponent(typeof(CameraControl));
+	pieceColor = (name[0] == 'w') ? "white" : "black";
+	pieceType = name.Substring(1).ToLower();
+	imRook = pieceType.Equals("rook");
+	isDragDrop = GUISettingss.dragnDrop;
+	constLenght = 8 / (2 * constOffset);
+	boardPos = ConvertToBoardBlock(ConvertCoordinates(myTransform.position.x,constOffset),ConvertCoordinates(myTransform.position.z,constOffset));
+	originalx = myTransform.position.x;
+	originaly = myTransform.position.y;
+	originalz = myTransform.position.z;
+	clickup = true;
+	}
 	/// <summary>
 	/// Each piece polls the engine's capture, history, castle and move strings every frame and
 	/// reacts only when the colour, type and square fields match its own.
