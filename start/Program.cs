@@ -17,7 +17,9 @@ public static class Program
   show                  print the screen, its controls and the board
   click TEXT            click the control with that text
   tap SQUARE            tap a square, such as e2
-  drag FROM TO          drag from a square to a square, or to 'off' the board
+  drag FROM TO [hold]   drag from a square to a square, or to 'off' the board;
+                        with hold the finger stays down until drop
+  drop                  lift the finger of a held drag
   doubletap             tap twice beside the board
   slide DX DY           slide one finger beside the board by DX, DY pixels
   pinch D               spread two fingers by D pixels (negative: pinch)
@@ -60,7 +62,8 @@ public static class Program
                 case "show": Show(); return true;
                 case "click": Click(rest); break;
                 case "tap": Touch(Point(args[0])); break;
-                case "drag": Drag(Point(args[0]), Point(args[1])); break;
+                case "drag": Drag(Point(args[0]), Point(args[1]), args.Length > 2 && args[2] == "hold"); break;
+                case "drop": Step(Finger(Input.mousePosition, Vector2.zero, TouchPhase.Ended)); Step(); break;
                 case "doubletap": Touch(new Vector2(40, 40), 2); break;
                 case "slide": Slide(Number(args[0]), Number(args[1])); break;
                 case "pinch": Pinch(Number(args[0])); break;
@@ -132,7 +135,7 @@ public static class Program
         Step();
     }
 
-    private static void Drag(Vector2 from, Vector2 to)
+    private static void Drag(Vector2 from, Vector2 to, bool hold)
     {
         Step(Finger(from, Vector2.zero, TouchPhase.Began));
         Vector2 at = from;
@@ -142,6 +145,7 @@ public static class Program
             Step(Finger(next, next - at, TouchPhase.Moved));
             at = next;
         }
+        if (hold) return;
         Step(Finger(to, Vector2.zero, TouchPhase.Ended));
         Step();
     }

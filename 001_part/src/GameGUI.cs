@@ -207,9 +207,9 @@ public class GameGUI : MonoBehaviour
         GUI.skin = skinright;
         if (GUI.Button(new Rect(125, 180, 80, 60), "Next")) monitor.StartCoroutine(monitor.RedoPlay());
 
-        // Save needs every history condition plus GUISettingss.canSave, and in every mode requires
-        // a finished engine.
-        GUI.enabled = ChessManager.turnComplete && GUINavegation.finished && GUISettingss.chessEngine.IsFinished && monitor.canMoveHistory && GUISettingss.canSave;
+        // Save needs a finished game, not the history lock that mate and stalemate set, plus
+        // GUISettingss.canSave, and in every mode requires a finished engine.
+        GUI.enabled = ChessManager.turnComplete && GUINavegation.finished && GUISettingss.chessEngine.IsFinished && GUISettingss.canSave;
         GUI.skin = skinAlone;
         if (GUI.Button(new Rect(40, 260, 80, 60), "Save")) GUISettingss.isSaving = true;
 

@@ -42,8 +42,9 @@ namespace UnityEngine
     {
         public string Kind, Text, Window;
         public bool Enabled;
+        public float Top;
         public Color? TextColor;
-        public override string ToString() => (Window == null ? "" : "[" + Window + "] ") + Kind + " \"" + Text + "\"" + (Enabled ? "" : " (off)") + (TextColor == null ? "" : " (" + TextColor + ")");
+        public override string ToString() => (Window == null ? "" : "[" + Window + "] ") + Kind + " \"" + Text + "\"" + (Enabled ? "" : " (off)") + (TextColor == null ? "" : " (" + TextColor + ")") + (Top < 0 ? " (scrolled by " + -Top + ")" : "");
     }
 
     public static class GUI
@@ -69,16 +70,17 @@ namespace UnityEngine
         public static readonly Dictionary<int, float> PendingSliders = new Dictionary<int, float>();
         public static string PendingText;
 
+        internal static void EndFrame() => Controls = drawing;
+
         internal static void BeginFrame()
         {
-            Controls = drawing;
             drawing = new List<GuiControl>();
             sliderIndex = 0;
             enabled = true;
         }
 
-        private static void Record(string kind, string text, GUIStyle style = null) =>
-            drawing.Add(new GuiControl { Kind = kind, Text = text, Enabled = enabled, Window = window, TextColor = style?.normal.textColor });
+        private static void Record(string kind, string text, GUIStyle style = null, float top = 0) =>
+            drawing.Add(new GuiControl { Kind = kind, Text = text, Enabled = enabled, Window = window, Top = top, TextColor = style?.normal.textColor.a > 0 ? style.normal.textColor : (Color?)null });
 
         private static bool Clicked(string text)
         {
@@ -87,7 +89,7 @@ namespace UnityEngine
             return true;
         }
 
-        public static void Label(Rect r, string text) => Record("label", text);
+        public static void Label(Rect r, string text) => Record("label", text, null, r.y);
         public static void Label(Rect r, string text, GUIStyle style) => Record("label", text, style);
         public static void Box(Rect r, string text) => Record("box", text);
         public static void Box(Rect r, Texture image) => Record("image", image ? image.name : string.Empty);

@@ -63,6 +63,7 @@ namespace UnityEngine
             Call("LateUpdate", b => b.enabled && b.started, null);
             Call("OnGUI", b => b.enabled && b.started, null);
             Input.EndFrame();
+            GUI.EndFrame();
             foreach (GameObject o in destroyQueue)
             {
                 o.destroyed = true;
