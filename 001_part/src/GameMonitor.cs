@@ -406,8 +406,8 @@ public class GameMonitor : MonoBehaviour {
 
         GUISettingss.sanPlayList.Push(GUISettingss.sanAuxPlayList.Pop());
 		
-		// After pushing, an even count means the redone move was black's.
-		GUISettingss.chessEngine.RedoHistoricMove(historicPlay, GUISettingss.playList.length % 2 == 0);
+		// After pushing, an odd count means the redone move was white's.
+		GUISettingss.chessEngine.RedoHistoricMove(historicPlay, GUISettingss.playList.length % 2 != 0);
 		
 		UpdatePrintedList();
 		
