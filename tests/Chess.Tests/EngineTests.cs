@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using Xunit;
 
@@ -19,6 +20,7 @@ public class EngineTests
         Assert.True(engine.IsFinished);
     }
 
+    // Moves as the drag mode sends them: "e2-e4".
     private static void Play(ChessClassicEngine engine, params string[] moves)
     {
         foreach (string move in moves)
@@ -31,6 +33,23 @@ public class EngineTests
     private static char At(ChessClassicEngine engine, string square) =>
         " PRNBQKprnbqk"[engine.GetPieceAt(square[0] - 'a', square[1] - '1')];
 
+    // A board with only the given pieces, such as "Kh1", "kh8", "pb2" (upper case white).
+    private static string Board(params string[] pieces)
+    {
+        sbyte[] board = Enumerable.Repeat((sbyte)99, 120).ToArray();
+        for (int rank = 0; rank < 8; rank++)
+            for (int file = 0; file < 8; file++)
+                board[91 - 10 * rank + file] = 0;
+        sbyte next = 1;
+        foreach (string p in pieces)
+        {
+            int value = "PNBRQK".IndexOf(char.ToUpper(p[0])) switch { 0 => 10, 1 => 20, 2 => 30, 3 => 40, 4 => 80, _ => 90 };
+            value += value == 90 ? 0 : next++;
+            board[91 - 10 * (p[2] - '1') + (p[1] - 'a')] = (sbyte)(char.IsUpper(p[0]) ? value : -value);
+        }
+        return string.Join(",", board);
+    }
+
     [Fact]
     public void PlayerMoveIsRecordedAndPassesTheTurn()
     {
@@ -42,5 +61,194 @@ public class EngineTests
         Assert.Equal("black", engine.GameTurn);
         Assert.Equal('P', At(engine, "e4"));
         Assert.Equal(' ', At(engine, "e2"));
+        Assert.Equal("e2", engine.moveFrom);
+        Assert.True(engine.isToSend);
+    }
+
+    [Fact]
+    public void ComputerAnswersWithALegalMove()
+    {
+        ChessClassicEngine engine = NewEngine(true);
+        engine.treeDepth = 2;
+        Play(engine, "e2-e4");
+        Assert.Equal("computerBlack", engine.GameTurn);
+        engine.CalculateMyMove();
+        Wait(engine);
+        Assert.Equal("y", engine.myGameMove[9]);
+        Assert.Equal(engine.moveFrom, engine.myGameMove[1]);
+        Assert.Equal(engine.moveTo, engine.myGameMove[2]);
+        Assert.Equal(' ', At(engine, engine.moveFrom));
+        Assert.True(char.IsLower(At(engine, engine.moveTo)));
+        Assert.EndsWith(engine.moveTo, engine.sanMove);
+        Assert.Equal("white", engine.GameTurn);
+    }
+
+    [Fact]
+    public void MovesAreCheckedForGeometryTurnAndKingSafety()
+    {
+        ChessClassicEngine engine = NewEngine();
+        Assert.True(engine.IsPlayValid("pawn-white-e2-e4"));
+        Assert.False(engine.IsPlayValid("pawn-white-e2-e5"));
+        Assert.False(engine.IsPlayValid("bishop-white-f1-c4"));
+        Assert.True(engine.IsSquareValid("e2"));
+        Assert.False(engine.IsSquareValid("e7"));
+        Assert.False(engine.IsSquareValid("e4"));
+        Assert.True(engine.IsDestinationValid("g1", "f3"));
+        Assert.False(engine.IsDestinationValid("g1", "e2"));
+
+        // After 1. e4 f6 2. Qh5+ black must answer the check.
+        Play(engine, "e2-e4", "f7-f6", "d1-h5");
+        Assert.Equal("y", engine.gameMove[5]);
+        Assert.Equal("e8", engine.checkedSquare);
+        Assert.False(engine.IsPlayValid("pawn-black-a7-a6"));
+        Assert.True(engine.IsPlayValid("pawn-black-g7-g6"));
+    }
+
+    [Fact]
+    public void CastlingMovesTheRookToo()
+    {
+        ChessClassicEngine engine = NewEngine();
+        Play(engine, "e2-e4", "e7-e5", "g1-f3", "b8-c6", "f1-c4", "g8-f6");
+        Assert.True(engine.IsPlayValid("king-white-e1-g1"));
+        Play(engine, "e1-g1");
+        Assert.Equal("h1", engine.castleFrom);
+        Assert.Equal("f1", engine.castleTo);
+        Assert.Equal("O-O", engine.sanMove);
+        Assert.Equal('K', At(engine, "g1"));
+        Assert.Equal('R', At(engine, "f1"));
+        Assert.Equal(' ', At(engine, "h1"));
+        Assert.False(engine.IsPlayValid("king-white-g1-e1"));
+    }
+
+    [Fact]
+    public void EnPassantTakesThePawnThatPassed()
+    {
+        ChessClassicEngine engine = NewEngine();
+        Play(engine, "e2-e4", "a7-a6", "e4-e5", "d7-d5");
+        Assert.True(engine.IsPlayValid("pawn-white-e5-d6"));
+        Play(engine, "e5-d6");
+        Assert.Equal("black-pawn-d5", engine.captureData);
+        Assert.Equal("y", engine.gameMove[4]);
+        Assert.Equal("exd6", engine.sanMove);
+        Assert.Equal(' ', At(engine, "d5"));
+        Assert.Equal('P', At(engine, "d6"));
+    }
+
+    [Fact]
+    public void PlayerChoosesThePromotedPiece()
+    {
+        ChessClassicEngine engine = NewEngine();
+        Play(engine, "h2-h4", "g7-g5", "h4-g5", "h7-h6", "g5-h6", "f8-g7", "h6-g7", "g8-f6", "g7-h8");
+        Assert.Equal("y", engine.gameMove[8]);
+        Assert.Equal("n", engine.gameMove[9]);
+        Assert.Equal("white", engine.GameTurn);
+        engine.PromotePlayerPawn("h8-knight");
+        Wait(engine);
+        Assert.Equal("N", engine.gameMove[8]);
+        Assert.Equal("y", engine.gameMove[9]);
+        Assert.Equal('N', At(engine, "h8"));
+        Assert.Equal("black", engine.GameTurn);
+    }
+
+    [Fact]
+    public void ComputerPromotesToAQueen()
+    {
+        ChessClassicEngine engine = NewEngine();
+        engine.treeDepth = 2;
+        engine.FillStateWithString(Board("Kh1", "ka8", "pb2"), "False,False,False", "False,False,False", "0", false, "computerBlack", true);
+        engine.CalculateMyMove();
+        Wait(engine);
+        Assert.Equal("queen", engine.iPromote);
+        Assert.Equal("Q", engine.myGameMove[8]);
+        Assert.Equal("b1", engine.moveTo);
+        Assert.Equal('q', At(engine, "b1"));
+    }
+
+    [Fact]
+    public void MateAndStalemateAreFlagged()
+    {
+        ChessClassicEngine mate = NewEngine();
+        Play(mate, "f2-f3", "e7-e5", "g2-g4", "d8-h4");
+        Assert.Equal("y", mate.gameMove[6]);
+        Assert.Equal("n", mate.gameMove[7]);
+        Assert.Equal("e1", mate.checkedSquare);
+
+        // Sam Loyd's ten-move stalemate.
+        ChessClassicEngine stalemate = NewEngine();
+        Play(stalemate, "e2-e3", "a7-a5", "d1-h5", "a8-a6", "h5-a5", "h7-h5", "h2-h4", "a6-h6", "a5-c7", "f7-f6",
+             "c7-d7", "e8-f7", "d7-b7", "d8-d3", "b7-b8", "d3-h7", "b8-c8", "f7-g6", "c8-e6");
+        Assert.Equal("n", stalemate.gameMove[6]);
+        Assert.Equal("y", stalemate.gameMove[7]);
+        Assert.True(stalemate.IsStaleMate);
+    }
+
+    [Fact]
+    public void UndoAndRedoDescribeThePiecesToMove()
+    {
+        ChessClassicEngine engine = NewEngine();
+        Play(engine, "e2-e4", "d7-d5", "e4-d5");
+        engine.UndoHistoricMove("e4-xd5", true);
+        Assert.Equal("white-pawn-d5-e4", engine.historyMove);
+        Assert.Equal("black-pawn-d5", engine.restorePiece);
+        Assert.Equal('p', At(engine, "d5"));
+        Assert.Equal('P', At(engine, "e4"));
+        Assert.False(engine.CanMoveInHistory());
+
+        engine.historyMove = engine.restorePiece = engine.captureData = string.Empty;
+        engine.RedoHistoricMove("e4-xd5", true);
+        Assert.Equal("white-pawn-e4-d5", engine.historyMove);
+        Assert.Equal("black-pawn-d5", engine.captureData);
+        Assert.Equal('P', At(engine, "d5"));
+
+        engine.UndoHistoricMove("O-O", true);
+        Assert.Equal("white-king-g1-e1", engine.historyMove);
+        Assert.Equal("white-rook-f1-h1", engine.historyCastleMove);
+    }
+
+    [Fact]
+    public void UndoOfAPromotionBringsThePawnBack()
+    {
+        ChessClassicEngine engine = NewEngine();
+        Play(engine, "h2-h4", "g7-g5", "h4-g5", "h7-h6", "g5-h6", "f8-g7", "h6-g7", "g8-f6", "g7-h8");
+        engine.PromotePlayerPawn("h8-queen");
+        Wait(engine);
+        engine.UndoHistoricMove("g7-xRh8Q", true);
+        Assert.Equal("white-queen-h8", engine.captureData);
+        Assert.Equal("white-pawn-g7", engine.restorePawnPiece);
+        Assert.Equal("black-rook-h8", engine.restorePiece);
+        Assert.Equal('P', At(engine, "g7"));
+        Assert.Equal('r', At(engine, "h8"));
+    }
+
+    [Fact]
+    public void SanMovesAreReadAndIllegalOnesRefused()
+    {
+        ChessClassicEngine engine = NewEngine();
+        string[] history = engine.UpdateBoardFromMoves(new[] { "e4", "e5", "Nf3", "Nc6", "Bb5", "a6", "Bxc6", "dxc6", "O-O", "Bg4+" });
+        Assert.Equal(new[] { "e2-e4", "e7-e5", "Ng1-f3", "Nb8-c6", "Bf1-b5", "a7-a6", "Bb5-xNc6", "d7-xBc6", "O-O", "Bc8-g4+" }, history);
+        Assert.Equal('K', At(engine, "g1"));
+        Assert.Equal('R', At(engine, "f1"));
+        Assert.Equal('p', At(engine, "c6"));
+        Assert.Equal('b', At(engine, "g4"));
+
+        Assert.Throws<Exception>(() => NewEngine().UpdateBoardFromMoves(new[] { "e4", "e5", "Ke3" }));
+        Assert.Throws<Exception>(() => NewEngine().UpdateBoardFromMoves(new[] { "e9" }));
+    }
+
+    [Fact]
+    public void StateStringRestoresTheGame()
+    {
+        ChessClassicEngine engine = NewEngine();
+        Play(engine, "e2-e4", "e7-e5", "e1-e2");
+        string[] state = engine.GetStateAsString().Split('*');
+        Assert.Equal(120, state[0].Split(',').Length);
+        Assert.Equal("True,False,True", state[1]);
+
+        ChessClassicEngine restored = NewEngine();
+        restored.FillStateWithString(state[0], state[1], state[2], "0", false, "black", false);
+        Assert.Equal(engine.GetStateAsString(), restored.GetStateAsString());
+        Assert.Equal('K', At(restored, "e2"));
+        Assert.Equal("black", restored.GameTurn);
+        Assert.False(restored.IsPlayValid("king-white-e2-e1") && restored.IsSquareValid("e2"));
     }
 }
