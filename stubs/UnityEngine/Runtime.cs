@@ -155,14 +155,16 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         private static Dictionary<string, string> values;
+        private static string valuesFile;
         private static string File => Path.Combine(Runtime.DataPath, "prefs.txt");
 
         private static Dictionary<string, string> Values
         {
             get
             {
-                if (values == null)
+                if (valuesFile != File)
                 {
+                    valuesFile = File;
                     values = new Dictionary<string, string>();
                     if (System.IO.File.Exists(File))
                         foreach (string line in System.IO.File.ReadAllLines(File))
