@@ -166,7 +166,7 @@ public static class Program
 
     private static void Pinch(float spread)
     {
-        float half = 100;
+        float half = 200;
         Step(Finger(new Vector2(500 - half, 400), Vector2.zero, TouchPhase.Began), Finger(new Vector2(500 + half, 400), Vector2.zero, TouchPhase.Began));
         for (int i = 0; i < 10; i++)
         {
