@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -7,8 +8,8 @@ using System.Threading;
 using UnityEngine;
 
 /// <summary>
-/// Plays Unity's part: loads the first screen and runs the frames, fed by typed commands, one a
-/// line, until the input ends or "quit". Settings: CHESS_DATA_DIR (the data folder) and
+/// Plays Unity's part: loads the first screen and runs the frames, about sixty a second, while it
+/// takes typed commands, one a line, until the input ends or "quit". Settings: CHESS_DATA_DIR (the data folder) and
 /// CHESS_ROOM_URL (the chat room's address).
 /// </summary>
 public static class Program
@@ -40,9 +41,22 @@ public static class Program
         Runtime.Load("Intro");
         Runtime.RunFrame();
 
-        string line;
-        while ((line = Console.ReadLine()) != null)
+        // The frames go on while the next command is awaited, as time does in a game.
+        BlockingCollection<string> commands = new BlockingCollection<string>();
+        new Thread(() =>
         {
+            string line;
+            while ((line = Console.ReadLine()) != null)
+                commands.Add(line);
+            commands.CompleteAdding();
+        }) { IsBackground = true }.Start();
+        while (!commands.IsCompleted)
+        {
+            if (!commands.TryTake(out string line, 15))
+            {
+                Runtime.RunFrame();
+                continue;
+            }
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#")) continue;
             if (!Run(line)) break;

@@ -100,14 +100,20 @@ public class ChessManager : MonoBehaviour
         isPromotion = false;
         ReplacePromotedPiece(name);
         GUISettingss.chessEngine.PromotePlayerPawn(promotedSq + "-" + name);
+        // An online move waits for the choice and carries it.
+        if (!onlineMessage.Equals(string.Empty))
+            onlineMessage += "-" + name;
     }
 
     /// <summary>
-    /// The engine has already promoted the computer's pawn; only the board's piece changes.
+    /// The piece the engine was given (iPromote): the computer's own choice, which the engine has
+    /// already made, or the online opponent's, which the engine is told here.
     /// </summary>
     public virtual void PromoteComputerPawn(string name)
     {
         ReplacePromotedPiece(name);
+        if (!GUISettingss.chessEngine.isAgainstComputer)
+            GUISettingss.chessEngine.PromotePlayerPawn(promotedSq + "-" + name);
     }
 
     private void ReplacePromotedPiece(string name)

@@ -59,6 +59,7 @@ public class GUINavegation : MonoBehaviour
 	public GUISkin chatskin;
 	public GUIStyle CustomText;
 	private bool loading;
+	private ChessManager manager;
 	
 	public virtual void Start ()
 	{
@@ -71,12 +72,74 @@ public class GUINavegation : MonoBehaviour
 		isPlayerSurrender = false;
 		winner = string.Empty;
 		showchat = false;
+		// An online game carries its moves, chat, surrender and stop through the chat room.
+		gameStarted = GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin && Application.loadedLevelName == "Game";
+		if (gameStarted) {
+			manager = (ChessManager)GameObject.Find ("ChessBoard").GetComponent (typeof(ChessManager));
+			manager.onlineMessage = string.Empty;
+			StartCoroutine (Listen ());
+		}
 	}
 	
 	public virtual void Update ()
 	{
 		if (showchat && (Input.GetKeyDown ("return") || Input.GetKeyDown ("enter")) && myText != string.Empty) {
 			SendChatMsg ();
+		}
+		// The local move is sent once a promotion is chosen, so the new piece travels with it.
+		if (gameStarted && manager.onlineMessage != string.Empty && !ChessManager.isPromotion) {
+			StartCoroutine (SendMsg ("Send Move from " + GUIQuabetix.username + " to " + GUIQuabetix.opponent + " :" + manager.onlineMessage));
+			manager.onlineMessage = string.Empty;
+		}
+	}
+	
+	/// <summary>
+	/// Polls the chat room the way GUIQuabetix.Beam does, for the opponent's lines newer than
+	/// lastID, each read as "id*status#name*text".
+	/// </summary>
+	public virtual IEnumerator Listen ()
+	{
+		while (gameStarted && GUIQuabetix.loggedin) {
+			WWWForm wWWForm = new WWWForm ();
+			wWWForm.AddField ("ajx_user", GUIQuabetix.userid);
+			wWWForm.AddField ("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
+			wWWForm.AddField ("ajx_last", GUIQuabetix.lastID);
+			wWWForm.AddField ("ajx_zone", 0);
+			wWWForm.AddField ("rnd", 36843314);
+			WWW wWW = new WWW (GUIQuabetix.servername + "aroom.php", wWWForm);
+			yield return wWW;
+			if (string.IsNullOrEmpty (wWW.error) && wWW.text.IndexOf ("^") > 0) {
+				GUIQuabetix.lastID = wWW.text.Substring (0, wWW.text.IndexOf ("^"));
+				foreach (string line in wWW.text.Split ('^') [1].Split ('|')) {
+					string[] fields = line.Split (new char[] { '*' }, 3);
+					if (fields.Length == 3 && fields [1].Substring (fields [1].IndexOf ("#") + 1) == GUIQuabetix.opponent) {
+						ReadMsg (fields [2]);
+					}
+				}
+			}
+			yield return new WaitForSeconds (1f);
+		}
+	}
+	
+	/// <summary>
+	/// Reads the opponent's messages: a move ("e2-e4", or "e7-e8-queen" with its promotion), a
+	/// chat line, a surrender, or the end of the game.
+	/// </summary>
+	public virtual void ReadMsg (string msg)
+	{
+		string from = " from " + GUIQuabetix.opponent + " to " + GUIQuabetix.username;
+		if (msg.StartsWith ("Send Move" + from + " :")) {
+			string[] move = msg.Substring (("Send Move" + from + " :").Length).Split ('-');
+			GUISettingss.chessEngine.PutMove (move [0], move [1], move.Length > 2 ? move [2] : null, true);
+			GUISettingss.isMyTurn = true;
+		} else if (msg.StartsWith ("Send Message" + from + " :")) {
+			chatLog = chatLog + "\n" + (GUIQuabetix.opponent + "        ").Substring (0, 8) + ": " + msg.Substring (("Send Message" + from + " :").Length);
+		} else if (msg.StartsWith ("Send Surrender message" + from) && !finished) {
+			winner = GUIQuabetix.username;
+			isSurrender = true;
+		} else if (msg.StartsWith ("Stop Game" + from) && !finished) {
+			winner = GUIQuabetix.username;
+			finished = true;
 		}
 	}
 	
