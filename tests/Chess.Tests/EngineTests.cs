@@ -30,6 +30,9 @@ public class EngineTests
         }
     }
 
+    // White's h pawn takes its way to h8, where it waits for its promotion.
+    private static readonly string[] PawnToH8 = { "h2-h4", "g7-g5", "h4-g5", "h7-h6", "g5-h6", "f8-g7", "h6-g7", "g8-f6", "g7-h8" };
+
     private static char At(ChessClassicEngine engine, string square) =>
         " PRNBQKprnbqk"[engine.GetPieceAt(square[0] - 'a', square[1] - '1')];
 
@@ -138,7 +141,7 @@ public class EngineTests
     public void PlayerChoosesThePromotedPiece()
     {
         ChessClassicEngine engine = NewEngine();
-        Play(engine, "h2-h4", "g7-g5", "h4-g5", "h7-h6", "g5-h6", "f8-g7", "h6-g7", "g8-f6", "g7-h8");
+        Play(engine, PawnToH8);
         Assert.Equal("y", engine.gameMove[8]);
         Assert.Equal("n", engine.gameMove[9]);
         Assert.Equal("white", engine.GameTurn);
@@ -209,7 +212,7 @@ public class EngineTests
     public void UndoOfAPromotionBringsThePawnBack()
     {
         ChessClassicEngine engine = NewEngine();
-        Play(engine, "h2-h4", "g7-g5", "h4-g5", "h7-h6", "g5-h6", "f8-g7", "h6-g7", "g8-f6", "g7-h8");
+        Play(engine, PawnToH8);
         engine.PromotePlayerPawn("h8-queen");
         Wait(engine);
         engine.UndoHistoricMove("g7-xRh8Q", true);
