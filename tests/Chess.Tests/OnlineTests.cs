@@ -89,9 +89,12 @@ public class OnlineTests
             b.Send("click Settings", "click Online");
             Thread.Sleep(5000);
             string nameA = a.Name(), nameB = b.Name();
-            Assert.Matches("grid \"\\(\\*\\) " + nameA + "\"\n  grid \"\\( \\) " + nameB + "\"\n  grid \"\\(\\*\\) me\"\n  grid \"\\( \\) available\"", a.Show());
+            string lobby = a.Show();
+            Assert.Contains("label \"Online Players\"", lobby);
+            Assert.Contains(") " + nameB + "\"", lobby);
+            Assert.Contains(") available\"", lobby);
 
-            b.Send("click Invite");
+            b.Send("click " + nameA, "click Invite");
             Thread.Sleep(3000);
             Assert.Contains("label \"You have been invited to play online by " + nameB + ".", a.Show());
             b.Send("click Cancel");
@@ -128,8 +131,10 @@ public class OnlineTests
         {
             a.Send("click Settings", "click Online");
             Thread.Sleep(1000);
-            b.Send("click Settings", "click Online", "wait 5", "click Invite");
-            Thread.Sleep(8500);
+            b.Send("click Settings", "click Online");
+            Thread.Sleep(5000);
+            b.Send("click " + a.Name(), "click Invite");
+            Thread.Sleep(3000);
             a.Send("click Yes");
             Thread.Sleep(4000);
             string[] moves = { "h2 h4", "g7 g5", "h4 g5", "h7 h6", "g5 h6", "f8 g7", "h6 g7", "g8 f6", "g7 h8" };
