@@ -34,9 +34,8 @@ public static class Program
     public static void Main()
     {
         Runtime.DataPath = Environment.GetEnvironmentVariable("CHESS_DATA_DIR") ?? Path.Combine(Environment.CurrentDirectory, "chess-data");
-        string room = Environment.GetEnvironmentVariable("CHESS_ROOM_URL");
-        if (!string.IsNullOrEmpty(room))
-            GUIQuabetix.servername = room.EndsWith("/") ? room : room + "/";
+        string room = Environment.GetEnvironmentVariable("CHESS_ROOM_URL") ?? "http://127.0.0.1:8080/";
+        GUIQuabetix.servername = room.EndsWith("/") ? room : room + "/";
         Runtime.BuildScreen = Screens.Build;
         Runtime.Load("Intro");
         Runtime.RunFrame();

@@ -183,6 +183,15 @@ public class EngineTests
         Assert.Equal("n", stalemate.gameMove[6]);
         Assert.Equal("y", stalemate.gameMove[7]);
         Assert.True(stalemate.IsStaleMate);
+
+        // Fifty moves without a capture or a pawn move draw the game.
+        ChessClassicEngine idle = NewEngine();
+        for (int i = 0; i < 12; i++)
+            Play(idle, "b1-c3", "b8-c6", "c3-b1", "c6-b8");
+        Play(idle, "g1-f3");
+        Assert.Equal("n", idle.gameMove[7]);
+        Play(idle, "g8-f6");
+        Assert.Equal("y", idle.gameMove[7]);
     }
 
     [Fact]

@@ -7,7 +7,9 @@ public class HistoryTests
     [Fact]
     public void DoubleTapTogglesTheNumberedMoveListAndClocksRun()
     {
-        string[] shows = Game.Shows(Game.Play(Game.MatchMode + Game.Taps("e2 e4", "e7 e5", "g1 f3") + "doubletap\nshow\ndoubletap\nshow\n"));
+        string output = Game.Play(Game.MatchMode + "doubletap\nclick Prev\ndoubletap\n" + Game.Taps("e2 e4", "e7 e5", "g1 f3") + "doubletap\nshow\ndoubletap\nshow\n");
+        string[] shows = Game.Shows(output);
+        Assert.DoesNotContain("sound: click", output);
         Assert.Contains("window \"Move List\"", shows[1]);
         Assert.Contains("[Move List] label \"1. e4 e5\\n2. Nf3\"", shows[1]);
         Assert.DoesNotContain("Move List", shows[0]);
