@@ -91,7 +91,7 @@ public static class Program
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
         {
-            Console.WriteLine("bad command: " + line);
+            Console.WriteLine("bad command: " + line + (e is ArgumentException ? " (" + e.Message + ")" : ""));
             return true;
         }
         Frames(0.2f);
@@ -124,6 +124,8 @@ public static class Program
     /// <summary>The screen point of a square, or a point beside the board for "off".</summary>
     private static Vector2 Point(string square)
     {
+        if (Camera.main == null)
+            throw new ArgumentException("no board on this screen");
         if (square == "off")
             return new Vector2(Screen.width - 40, Screen.height / 2);
         if (square.Length != 2 || square[0] < 'a' || square[0] > 'h' || square[1] < '1' || square[1] > '8')
