@@ -206,7 +206,7 @@ public static class Program
         {
             if (o.GetComponent<PieceControl>() != null)
             {
-                string letter = o.name.Substring(1, 1) == "K" && o.name.EndsWith("Knight") ? "N" : o.name.Substring(1, 1);
+                string letter = o.name.EndsWith("Knight") ? "N" : o.name.Substring(1, 1);
                 pieces[SquareAt(o.transform.position)] = o.name[0] == 'w' ? letter : letter.ToLower();
                 set = o.GetComponent<Renderer>().material.mainTexture.name.Split(' ')[0];
             }

@@ -43,8 +43,9 @@ public class ChessManager : MonoBehaviour
                 // Drag mode marks squares with SquareControl, tap mode takes taps with SquareControlClick.
                 ((SquareControl)square.GetComponent(typeof(SquareControl))).enabled = GUISettingss.dragnDrop;
                 ((SquareControlClick)square.GetComponent(typeof(SquareControlClick))).enabled = !GUISettingss.dragnDrop;
-                if (GUISettingss.chessEngine.GetPieceAt(x, y) != 0)
-                    MakePiece(GUISettingss.chessEngine.GetPieceAt(x, y), square.name);
+                int piece = GUISettingss.chessEngine.GetPieceAt(x, y);
+                if (piece != 0)
+                    MakePiece(piece, square.name);
             }
 
         selectedSquare = null;

@@ -77,6 +77,15 @@ public class OnlineTests
         return server;
     }
 
+    // A logs in to the lobby first, then B.
+    private static void LogIn(Player a, Player b)
+    {
+        a.Send("click Settings", "click Online");
+        Thread.Sleep(1000);
+        b.Send("click Settings", "click Online");
+        Thread.Sleep(5000);
+    }
+
     [Fact]
     public void LobbyShowsPlayersAndInvitationsThatAreCancelledRefusedOrFromAnotherVersion()
     {
@@ -84,10 +93,7 @@ public class OnlineTests
         using (Player a = new Player(room))
         using (Player b = new Player(room))
         {
-            a.Send("click Settings", "click Online");
-            Thread.Sleep(1000);
-            b.Send("click Settings", "click Online");
-            Thread.Sleep(5000);
+            LogIn(a, b);
             string nameA = a.Name(), nameB = b.Name();
             string lobby = a.Show();
             Assert.Contains("label \"Online Players\"", lobby);
@@ -129,10 +135,7 @@ public class OnlineTests
         using (Player a = new Player(room))
         using (Player b = new Player(room))
         {
-            a.Send("click Settings", "click Online");
-            Thread.Sleep(1000);
-            b.Send("click Settings", "click Online");
-            Thread.Sleep(5000);
+            LogIn(a, b);
             b.Send("click " + a.Name(), "click Invite");
             Thread.Sleep(3000);
             a.Send("click Yes");
