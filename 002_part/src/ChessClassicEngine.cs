@@ -1981,7 +1981,6 @@ public class ChessClassicEngine
                         iPromote = "queen";
 
                         myGameMove[8] = "Q";
-                        sanMove = sanMove + "=Q";
                     }
                 }
 
@@ -4429,6 +4428,8 @@ public class ChessClassicEngine
         string parseSan = String.Empty;
         bool parsePassant = false;
         bool isPromotion = false;
+        // The landing square of the last pawn double step, for the next move's en passant.
+        sbyte readPassant = 0;
 
         internalTreeDepth = 4;
         string data = String.Empty;
@@ -4574,6 +4575,7 @@ public class ChessClassicEngine
                 rootNode.IsCheckNode = false;
                 rootNode.MoveTo = 0;
                 rootNode.MoveFrom = 0;
+                rootNode.SqPassant = readPassant;
 
                 GenerateMoveBranchesFromLevel(1, false, rootNode);
                 for (int j = 0; j < rootNode.Children.Count; j++)
@@ -4597,6 +4599,15 @@ public class ChessClassicEngine
                                         // A captured pawn adds just "x" with no letter.
                                         data = (!data.Equals("P")) ? data : String.Empty;
                                     }
+                                    // A pawn that lands on an empty square of another file takes en
+                                    // passant the pawn on the root's en passant square, and is
+                                    // written with "e.p." even where the SAN left it out.
+                                    else if (pieceMove == 'P' && rootNode.Children[j].MoveTo % 10 != rootNode.Children[j].MoveFrom % 10)
+                                    {
+                                        board[rootNode.SqPassant] = (sbyte)setPieces.board;
+                                        parsePassant = true;
+                                    }
+                                    readPassant = rootNode.Children[j].SqPassant;
                                     board[rootNode.Children[j].MoveTo] = board[rootNode.Children[j].MoveFrom];
                                     board[rootNode.Children[j].MoveFrom] = (sbyte)setPieces.board;
                                     parseSan = ((pieceMove == 'P') ? String.Empty : pieceMove.ToString())

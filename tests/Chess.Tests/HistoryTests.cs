@@ -66,5 +66,11 @@ public class HistoryTests
         Assert.Contains("label \"Duke Karl / Count Isouard\\n00:00\"", shows[0]);
         Assert.Contains("17. Rd8#\"", shows[0]);
         Assert.Equal(".n.Rkb.r", Game.Rank(Game.Board(shows[0]), 8));
+
+        File.WriteAllText(Path.Combine(data, "ChessGames", "Passant.pgn"), "[White \"A\"]\n[Black \"B\"]\n\n1. e4 a6 2. e5 d5 3. exd6 *\n");
+        shows = Game.Shows(Game.Play("wait 0.3\nclick Settings\nclick Match\nclick Load Match\nclick Passant\nclick 1 - A - B ?\nwait 0.5\nshow\n", data));
+        Assert.Contains("3. exd6\"", shows[0]);
+        Assert.Equal("p..P....", Game.Rank(Game.Board(shows[0]), 6));
+        Assert.Equal("........", Game.Rank(Game.Board(shows[0]), 5));
     }
 }

@@ -35,9 +35,10 @@ public class MatchTests
     public void ComputerPromotesToAQueenOnARestoredBoard()
     {
         string data = Game.DataDirWithBoard("Turn=computerBlack\nAgainstComputer=True\n", "h1=90", "a8=-90", "b2=-11");
-        string[] shows = Game.Shows(Game.Play("wait 4\nshow\n", data));
+        string[] shows = Game.Shows(Game.Play("wait 4\ndoubletap\nshow\n", data));
         Assert.Equal(".q.....K", Game.Rank(Game.Board(shows[0]), 1));
         Assert.Contains("marked: h1", shows[0]);
+        Assert.Contains("[Move List] label \"1. b1=Q+\"", shows[0]);
     }
 
     [Fact]
