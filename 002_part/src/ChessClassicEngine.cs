@@ -2253,7 +2253,7 @@ public class ChessClassicEngine
                         && node.SqPassant != 0 && piecePos > 60
                         )
                 {
-                    if (piecePos + 1 == node.SqPassant || piecePos - 1 == node.SqPassant)
+                    if (piecePos + blackPawnMoves[evalIter] == node.SqPassant + 10)
                     {
                         isValidMovePiece = true;
                         isPawnCapturePassant = true;
@@ -2341,7 +2341,7 @@ public class ChessClassicEngine
                         && node.SqPassant != 0 && piecePos < 60
                         )
                 {
-                    if (piecePos + 1 == node.SqPassant || piecePos - 1 == node.SqPassant)
+                    if (piecePos + whitePawnMoves[evalIter] == node.SqPassant - 10)
                     {
                         isValidMovePiece = true;
                         isPawnCapturePassant = true;
