@@ -50,6 +50,15 @@ public class OnlineTests
             return Output.Substring(before);
         }
 
+        /// <summary>Shows again every few hundred milliseconds until the show passes the check, within 15 s, and returns that show.</summary>
+        public string ShowUntil(Func<string, bool> check)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            string show = Show();
+            while (!check(show) && clock.ElapsedMilliseconds < 15000) show = Show();
+            return show;
+        }
+
         /// <summary>The player's own name in the lobby: the name whose status is "me".</summary>
         public string Name()
         {
@@ -81,9 +90,9 @@ public class OnlineTests
     private static void LogIn(Player a, Player b)
     {
         a.Send("click Settings", "click Online");
-        Thread.Sleep(1000);
+        a.ShowUntil(s => s.Contains(") me\""));
         b.Send("click Settings", "click Online");
-        Thread.Sleep(5000);
+        foreach (Player p in new[] { a, b }) p.ShowUntil(s => s.Contains(") me\"") && s.Contains(") available\""));
     }
 
     [Fact]
@@ -101,29 +110,29 @@ public class OnlineTests
             Assert.Contains(") available\"", lobby);
 
             b.Send("click " + nameA, "click Invite");
-            Thread.Sleep(3000);
-            Assert.Contains("label \"You have been invited to play online by " + nameB + ".", a.Show());
+            string invitation = "label \"You have been invited to play online by " + nameB + ".";
+            Assert.Contains(invitation, a.ShowUntil(s => s.Contains(invitation)));
             b.Send("click Cancel");
-            Thread.Sleep(2500);
-            Assert.Contains("label \"Invitation cancelled from " + nameB + "\"", a.Show());
+            string cancelled = "label \"Invitation cancelled from " + nameB + "\"";
+            Assert.Contains(cancelled, a.ShowUntil(s => s.Contains(cancelled)));
+            a.ShowUntil(s => s.Contains("button \"Logout\"") && !s.Contains(cancelled));
 
             using (WebClient stranger = new WebClient())
             {
                 string id = stranger.DownloadString(room + "blab.php?blab_name=available").Split('\n')[7].Replace("ajx_user=parseInt('", "").Replace("');", "");
                 stranger.UploadValues(room + "aroom.php", new NameValueCollection { { "ajx_user", id }, { "ajx_name", "available#Stranger" }, { "ajx_last", "0" }, { "ajx_line", "002 Chess invitation to " + nameA } });
             }
-            Thread.Sleep(2500);
-            Assert.Contains("label \"Stranger sent you an invitation from a different game version.", a.Show());
+            string otherVersion = "label \"Stranger sent you an invitation from a different game version.";
+            Assert.Contains(otherVersion, a.ShowUntil(s => s.Contains(otherVersion)));
 
             b.Send("click Invite");
-            Thread.Sleep(3000);
+            a.ShowUntil(s => s.Contains(invitation));
             a.Send("click No");
-            Thread.Sleep(2500);
-            Assert.Contains("label \"" + nameA + " did not accept your invitation.\"", b.Show());
+            string refused = "label \"" + nameA + " did not accept your invitation.\"";
+            Assert.Contains(refused, b.ShowUntil(s => s.Contains(refused)));
 
             a.Send("click Logout");
-            Thread.Sleep(2500);
-            Assert.DoesNotContain(nameA, b.Show());
+            Assert.DoesNotContain(nameA, b.ShowUntil(s => s.Contains("button \"Logout\"") && !s.Contains(nameA)));
             server.Kill();
         }
     }
@@ -136,39 +145,42 @@ public class OnlineTests
         using (Player b = new Player(room))
         {
             LogIn(a, b);
-            b.Send("click " + a.Name(), "click Invite");
-            Thread.Sleep(3000);
+            string nameA = a.Name(), nameB = b.Name();
+            b.Send("click " + nameA, "click Invite");
+            a.ShowUntil(s => s.Contains("button \"Yes\""));
             a.Send("click Yes");
-            Thread.Sleep(4000);
             string[] moves = { "h2 h4", "g7 g5", "h4 g5", "h7 h6", "g5 h6", "f8 g7", "h6 g7", "g8 f6", "g7 h8" };
             for (int i = 0; i < moves.Length; i++)
             {
+                // Each side moves once its own name label shows that it is to move.
+                string turn = "label \"" + (i % 2 == 0 ? nameB : nameA) + "\\\\n[^\"]*\" \\(white\\)";
+                (i % 2 == 0 ? b : a).ShowUntil(s => Regex.IsMatch(s, turn));
                 (i % 2 == 0 ? b : a).Send("tap " + moves[i].Split(' ')[0], "tap " + moves[i].Split(' ')[1]);
-                Thread.Sleep(2500);
             }
-            Assert.Contains("[Promote Pawn] button \"Queen\"", b.Show());
+            string promote = "[Promote Pawn] button \"Queen\"";
+            Assert.Contains(promote, b.ShowUntil(s => s.Contains(promote)));
             b.Send("click Queen");
-            Thread.Sleep(3000);
-            string showA = a.Show(), showB = b.Show();
+            string board = "rnbqk..Q/pppppp../.....n../......../......../......../PPPPPPP./RNBQKBNR";
+            string showA = a.ShowUntil(s => Game.Board(s) == board), showB = b.ShowUntil(s => Game.Board(s) == board);
             Assert.Contains("camera: turned 180 degrees", showA);
-            Assert.Equal("rnbqk..Q/pppppp../.....n../......../......../......../PPPPPPP./RNBQKBNR", Game.Board(showA));
-            Assert.Equal(Game.Board(showA), Game.Board(showB));
+            Assert.Equal(board, Game.Board(showA));
+            Assert.Equal(board, Game.Board(showB));
 
             a.Send("click Chat", "type hello from A", "click Send");
-            Thread.Sleep(2500);
-            b.Send("click Chat", "type hi from B", "click Send");
-            Thread.Sleep(2500);
-            Assert.Matches("\\[Chat\\] label \"\\\\n.{8}: hello from A\\\\n.{8}: hi from B\"", a.Show());
+            b.Send("click Chat");
+            b.ShowUntil(s => s.Contains(": hello from A"));
+            b.Send("type hi from B", "click Send");
+            string chat = "\\[Chat\\] label \"\\\\n.{8}: hello from A\\\\n.{8}: hi from B\"";
+            Assert.Matches(chat, a.ShowUntil(s => Regex.IsMatch(s, chat)));
 
             a.Send("click Surrender", "click Yes");
-            Thread.Sleep(2500);
-            showB = b.Show();
-            Assert.Contains("will win this match.\\n\\nDo you want to continue playing?\"", showB);
+            string question = "will win this match.\\n\\nDo you want to continue playing?\"";
+            Assert.Contains(question, b.ShowUntil(s => s.Contains(question)));
             b.Send("click No");
-            Assert.Matches("label \"PC\\w+ is the winner.", b.Show());
+            string winner = "label \"PC\\w+ is the winner.";
+            Assert.Matches(winner, b.ShowUntil(s => Regex.IsMatch(s, winner)));
             b.Send("click No");
-            Thread.Sleep(500);
-            Assert.Contains("screen: Settings", b.Show());
+            Assert.Contains("screen: Settings", b.ShowUntil(s => s.Contains("screen: Settings")));
             server.Kill();
         }
     }
