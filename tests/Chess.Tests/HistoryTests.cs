@@ -68,13 +68,14 @@ public class HistoryTests
         Assert.Equal(".n.Rkb.r", Game.Rank(Game.Board(shows[0]), 8));
 
         File.WriteAllText(Path.Combine(data, "ChessGames", "Passant.pgn"), "[White \"A\"]\n[Black \"B\"]\n\n1. e4 a6 2. e5 d5 3. exd6 *\n");
-        shows = Game.Shows(Game.Play("wait 0.3\nclick Settings\nclick Match\nclick Load Match\nclick Passant\nclick 1 - A - B ?\nwait 0.5\nshow\n", data));
+        string loadPassant = "wait 0.3\nclick Settings\nclick Match\nclick Load Match\nclick Passant\nclick 1 - A - B ?\nwait 0.5\nshow\n";
+        shows = Game.Shows(Game.Play(loadPassant, data));
         Assert.Contains("3. exd6\"", shows[0]);
         Assert.Equal("p..P....", Game.Rank(Game.Board(shows[0]), 6));
         Assert.Equal("........", Game.Rank(Game.Board(shows[0]), 5));
 
         File.WriteAllText(Path.Combine(data, "ChessGames", "Passant.pgn"), "[White \"A\"]\n[Black \"B\"]\n\n1. e4 a6 2. e5 a5 3. f4 a4 4. f5 d5 5. f6 *\n");
-        shows = Game.Shows(Game.Play("wait 0.3\nclick Settings\nclick Match\nclick Load Match\nclick Passant\nclick 1 - A - B ?\nwait 0.5\nshow\n", data));
+        shows = Game.Shows(Game.Play(loadPassant, data));
         Assert.Equal(".....P..", Game.Rank(Game.Board(shows[0]), 6));
         Assert.Equal("...pP...", Game.Rank(Game.Board(shows[0]), 5));
     }

@@ -153,9 +153,10 @@ public class OnlineTests
             for (int i = 0; i < moves.Length; i++)
             {
                 // Each side moves once its own name label shows that it is to move.
-                string turn = "label \"" + (i % 2 == 0 ? nameB : nameA) + "\\\\n[^\"]*\" \\(white\\)";
-                (i % 2 == 0 ? b : a).ShowUntil(s => Regex.IsMatch(s, turn));
-                (i % 2 == 0 ? b : a).Send("tap " + moves[i].Split(' ')[0], "tap " + moves[i].Split(' ')[1]);
+                Player mover = i % 2 == 0 ? b : a;
+                string turn = "label \"" + (mover == b ? nameB : nameA) + "\\\\n[^\"]*\" \\(white\\)";
+                mover.ShowUntil(s => Regex.IsMatch(s, turn));
+                mover.Send("tap " + moves[i].Split(' ')[0], "tap " + moves[i].Split(' ')[1]);
             }
             string promote = "[Promote Pawn] button \"Queen\"";
             Assert.Contains(promote, b.ShowUntil(s => s.Contains(promote)));
