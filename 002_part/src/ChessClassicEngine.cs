@@ -1880,9 +1880,7 @@ public class ChessClassicEngine
 
                     if (isFileUnique)
                     {
-                    	// The disambiguation letters come from updateMovement, which holds the
-                    	// last parsed human move, not tmpNode.MoveFrom.
-                    	sanMove += updateMovement[0][0].ToString();
+                    	sanMove += moveFrom[0].ToString();
                     }
                     else
                     {
@@ -1898,32 +1896,46 @@ public class ChessClassicEngine
 
                         if (isRankUnique)
                         {
-                            sanMove += updateMovement[0][1].ToString();
+                            sanMove += moveFrom[1].ToString();
                         }
                         else
                         {
-                            sanMove += updateMovement[0];
+                            sanMove += moveFrom;
                         }
                     }
                 }
 
                 if (myGameMove[3] != "n")
                 {
-                    sanMove += "x";
+                    // A pawn capture in SAN uses the origin file instead of a piece letter.
+                    if (sanMove[0] == 'P')
+                    {
+                        sanMove = moveFrom[0].ToString() + "x";
+                    }
+                    else
+                    {
+                        sanMove += "x";
+                    }
                 }
                 sanMove += moveTo;
+                // Castling is written as such; the long side's rook starts on the a file.
+                if (isCastle)
+                {
+                    sanMove = (tmpNode.CastleFrom % 10 == 1) ? "O-O-O" : "O-O";
+                }
 
                 // Applies the chosen node to the live board. Its ancestors are the root only, so
                 // this is a single move, plus the rook if castling.
                 UpdateBoardState(ref board, tmpNode);
 
                 // An en passant capture by the computer is found after the move. A pawn now stands
-                // directly in front of an enemy pawn that may be taken en passant, and that pawn
-                // is removed.
+                // directly in front of the enemy pawn that has just made a double step
+                // (passantSquare), and that pawn is removed.
                 if (playerPassant)
                 {
                     if (board[tmpNode.MoveTo] > 10 
                      && board[tmpNode.MoveTo] < 20 
+                     && passantSquare == tmpNode.MoveTo + 10
                      && board[tmpNode.MoveTo + 10] < -10 
                      && board[tmpNode.MoveTo + 10] > -20)
                     {
@@ -1935,6 +1947,7 @@ public class ChessClassicEngine
                     } 
                     else if (board[tmpNode.MoveTo] < -10 
                           && board[tmpNode.MoveTo] > -20 
+                          && passantSquare == tmpNode.MoveTo - 10
                           && board[tmpNode.MoveTo - 10] > 10 
                           && board[tmpNode.MoveTo - 10] < 20)
                     {
@@ -2213,8 +2226,6 @@ public class ChessClassicEngine
     private bool GenerateMovePawn(sbyte piece, byte level, sbyte[] boardState, bool isMyTurn, TreeNode node)
     {
         isValidMovePiece = false;
-        pawnIsPassant = 0;
-        isPawnCapturePassant = false;
         nodeInCheck = false;
 
         // The value identifies the piece uniquely, so IndexOf gives its square in this position.
@@ -2225,6 +2236,8 @@ public class ChessClassicEngine
             for (evalIter = 0; evalIter < blackPawnMoves.Length; evalIter++)
             {
                 isAICapture = false;
+                pawnIsPassant = 0;
+                isPawnCapturePassant = false;
                 // For black, piecePos - 30 < 10 means the pawn is on rank 7 (31-38). pawnIsPassant
                 // records the landing square so the child can give en passant to the opponent.
                 if ((piecePos - 30 < 10) && blackPawnMoves[evalIter] == 20
@@ -2314,6 +2327,8 @@ public class ChessClassicEngine
             for (evalIter = 0; evalIter < whitePawnMoves.Length; evalIter++)
             {
                 isAICapture = false;
+                pawnIsPassant = 0;
+                isPawnCapturePassant = false;
                 // White's two-step needs the pawn on rank 2 (81-88).
                 if ((piecePos - 80 < 10 && piecePos - 80 > 0) && whitePawnMoves[evalIter] == -20
                  && boardState[piecePos - 10] == 0

@@ -53,6 +53,21 @@ public class EngineTests
         return string.Join(",", board);
     }
 
+    // A game against the computer (black, at depth 2) on a board of the given pieces.
+    private static ChessClassicEngine ComputerGame(string turn, params string[] pieces)
+    {
+        ChessClassicEngine engine = NewEngine(true);
+        engine.treeDepth = 2;
+        engine.FillStateWithString(Board(pieces), "False,False,False", "False,False,False", "0", false, turn, true);
+        return engine;
+    }
+
+    private static void Answer(ChessClassicEngine engine)
+    {
+        engine.CalculateMyMove();
+        Wait(engine);
+    }
+
     [Fact]
     public void PlayerMoveIsRecordedAndPassesTheTurn()
     {
@@ -135,6 +150,22 @@ public class EngineTests
         Assert.Equal("exd6", engine.sanMove);
         Assert.Equal(' ', At(engine, "d5"));
         Assert.Equal('P', At(engine, "d6"));
+
+        // 1. h4 dxe4: the computer's capture beside a pawn that did not pass takes nothing more.
+        ChessClassicEngine beside = ComputerGame("white", "Kg1", "Pe5", "Ph2", "Ne4", "ka8", "pa7", "pd5");
+        Play(beside, "h2-h4");
+        Answer(beside);
+        Assert.Equal("n", beside.myGameMove[4]);
+        Assert.Equal('P', At(beside, "e5"));
+
+        // 1. h3 dxc6 2. bxc7: a capture from the home rank gives no en passant right.
+        ChessClassicEngine home = ComputerGame("white", "Ka1", "Qc6", "Pb6", "Ph2", "kh8", "nc7", "pd7", "pg7");
+        Play(home, "h2-h3");
+        Answer(home);
+        Play(home, "b6-c7");
+        Assert.Equal("n", home.gameMove[4]);
+        Assert.Equal('p', At(home, "c6"));
+        Assert.Equal('P', At(home, "c7"));
     }
 
     [Fact]
@@ -165,6 +196,31 @@ public class EngineTests
         Assert.Equal("Q", engine.myGameMove[8]);
         Assert.Equal("b1", engine.moveTo);
         Assert.Equal('q', At(engine, "b1"));
+    }
+
+    [Fact]
+    public void ComputerMovesAreWrittenInSan()
+    {
+        ChessClassicEngine pawn = ComputerGame("computerBlack", "Kg1", "Pe5", "Ne4", "ka8", "pa7", "pd5");
+        Answer(pawn);
+        Assert.Equal("dxe4", pawn.sanMove);
+
+        // Either rook may take; the letter names the one that did.
+        ChessClassicEngine rook = ComputerGame("computerBlack", "Kg1", "Qd8", "Pf2", "Pg2", "Ph2", "kg7", "ra8", "rh8", "pf7", "pg6", "ph7");
+        Answer(rook);
+        Assert.Equal("R" + rook.moveFrom[0] + "xd8", rook.sanMove);
+
+        // The first eight searches add noise to the scores; the ninth on this board always castles.
+        string castling = Board("Kg1", "Ph2", "rh8", "pa7", "pb7", "pc7", "pf7", "pg7", "ph7", "ke8");
+        ChessClassicEngine castle = NewEngine(true);
+        castle.treeDepth = 2;
+        for (int search = 0; search < 9; search++)
+        {
+            castle.FillStateWithString(castling, "False,False,False", "False,True,True", "0", false, "computerBlack", true);
+            Answer(castle);
+        }
+        Assert.Equal("O-O", castle.sanMove);
+        Assert.Equal('r', At(castle, "f8"));
     }
 
     [Fact]
