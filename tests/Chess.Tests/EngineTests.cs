@@ -211,6 +211,7 @@ public class EngineTests
         Assert.Equal("R" + rook.moveFrom[0] + "xd8", rook.sanMove);
 
         // The first eight searches add noise to the scores; the ninth on this board always castles.
+        // The rook on h8 is numbered second, so it holds the h rook's value (-42) that castling needs.
         string castling = Board("Kg1", "Ph2", "rh8", "pa7", "pb7", "pc7", "pf7", "pg7", "ph7", "ke8");
         ChessClassicEngine castle = NewEngine(true);
         castle.treeDepth = 2;
