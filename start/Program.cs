@@ -165,19 +165,7 @@ public static class Program
         Step();
     }
 
-    private static void Slide(float dx, float dy)
-    {
-        Vector2 at = new Vector2(40, 40);
-        Step(Finger(at, Vector2.zero, TouchPhase.Began));
-        for (int i = 0; i < 10; i++)
-        {
-            Vector2 next = new Vector2(at.x + dx / 10, at.y + dy / 10);
-            Step(Finger(next, next - at, TouchPhase.Moved));
-            at = next;
-        }
-        Step(Finger(at, Vector2.zero, TouchPhase.Ended));
-        Step();
-    }
+    private static void Slide(float dx, float dy) => Drag(new Vector2(40, 40), new Vector2(40 + dx, 40 + dy), false);
 
     private static void Pinch(float spread)
     {
