@@ -675,6 +675,14 @@ public class ChessClassicEngine
                         playIsValid = true;
                     }
                 }
+                // The king may not castle out of check or across an attacked square.
+                if (playIsValid)
+                {
+                    auxBoard = (sbyte[])board.Clone();
+                    auxBoard[playerFrom + validDiff / 2] = auxBoard[playerFrom];
+                    auxBoard[playerFrom] = (sbyte)setPieces.board;
+                    playIsValid = !IsCheckMove(ref board, playerFrom) && !IsCheckMove(ref auxBoard, playerFrom + validDiff / 2);
+                }
                 // A castling offset ends the scan whether or not it was accepted, so a rejected
                 // castle cannot fall through to another offset.
                 break;
@@ -1262,7 +1270,7 @@ public class ChessClassicEngine
 
         // A king move e1 to c1 or e1 to g1 is castling. The rook is moved here, because the
         // player's input names only the king move.
-        if (playerFrom == 95 && playerTo == 93)
+        if (playerFrom == 95 && playerTo == 93 && board[playerTo] == wKing)
         {
             castleFrom = "a1";
             castleTo = "d1";
@@ -1270,7 +1278,7 @@ public class ChessClassicEngine
             board[91] = (sbyte)setPieces.board;
             sanMove = "O-O-O";
         }
-        else if (playerFrom == 95 && playerTo == 97)
+        else if (playerFrom == 95 && playerTo == 97 && board[playerTo] == wKing)
         {
             castleFrom = "h1";
             castleTo = "f1";
@@ -1278,7 +1286,7 @@ public class ChessClassicEngine
             board[98] = (sbyte)setPieces.board;
             sanMove = "O-O";
         }
-        if (playerFrom == 25 && playerTo == 23)
+        if (playerFrom == 25 && playerTo == 23 && board[playerTo] == bKing)
         {
             castleFrom = "a8";
             castleTo = "d8";
@@ -1286,7 +1294,7 @@ public class ChessClassicEngine
             board[21] = (sbyte)setPieces.board;
             sanMove = "O-O-O";
         }
-        else if (playerFrom == 25 && playerTo == 27)
+        else if (playerFrom == 25 && playerTo == 27 && board[playerTo] == bKing)
         {
             castleFrom = "h8";
             castleTo = "f8";
@@ -1375,6 +1383,8 @@ public class ChessClassicEngine
             rootNode.IsCheckNode = inCheck;
             rootNode.MoveTo = 0;
             rootNode.MoveFrom = 0;
+            // A reply may take en passant the pawn that has just made a double step.
+            rootNode.SqPassant = passantSquare;
             // isMyTurn true lists myColor's pieces, which here is the side about to reply.
             GenerateMoveBranchesFromLevel(1, true, rootNode);
 
@@ -1403,16 +1413,16 @@ public class ChessClassicEngine
             // short search below runs.
             int tmpPossIsSurrender = 10;
 
+            // myColor is set to the mover, so the generation below lists the replies.
+            myColor = (board[playerTo] < 0) ? "computerBlack" : "computerWhite";
             if (inCheck)
             {
                 if (board[playerTo] < 0)
                 {
-                    myColor = "computerBlack";
                     GetKingPosition(System.Array.IndexOf(board, wKing));
                 }
                 else
                 {
-                    myColor = "computerWhite";
                     GetKingPosition(System.Array.IndexOf(board, bKing));
                 }
                 checkedSquare = kingPosition;
@@ -1423,6 +1433,7 @@ public class ChessClassicEngine
             rootNode.IsCheckNode = inCheck;
             rootNode.MoveTo = 0;
             rootNode.MoveFrom = 0;
+            rootNode.SqPassant = passantSquare;
             GenerateMoveBranchesFromLevel(1, false, rootNode);
 
             if (rootNode.Children.Count == 0)
@@ -1648,16 +1659,15 @@ public class ChessClassicEngine
 
             int tmpPossIsSurrender = 10;
 
+            myColor = (board[promoteAt] < 0) ? "computerBlack" : "computerWhite";
             if (inCheck)
             {
                 if (board[promoteAt] < 0)
                 {
-                    myColor = "computerBlack";
                     GetKingPosition(System.Array.IndexOf(board, wKing));
                 }
                 else
                 {
-                    myColor = "computerWhite";
                     GetKingPosition(System.Array.IndexOf(board, bKing));
                 }
                 checkedSquare = kingPosition;
@@ -2034,6 +2044,12 @@ public class ChessClassicEngine
 
         // Check for stalemate condition.
         isStaleMate = (defeated && !playerCheck) || IsDraw();
+        // With no legal move there is no move to report.
+        if (myGameMove == null)
+        {
+            isFinished = true;
+            return;
+        }
         myGameMove[7] = (!isStaleMate) ? "n" : "y";
 
         // There's still action on the board.
@@ -2780,6 +2796,18 @@ public class ChessClassicEngine
                     {
                         continue;
                     }
+
+                    // A castling king may not cross an attacked square either.
+                    if (Math.Abs(kingMoves[evalIter]) == 2)
+                    {
+                        auxBoard = (sbyte[])board.Clone();
+                        auxBoard[piecePos + kingMoves[evalIter] / 2] = auxBoard[piecePos];
+                        auxBoard[piecePos] = (sbyte)setPieces.board;
+                        if (IsCheckMove(ref auxBoard, piecePos + kingMoves[evalIter] / 2))
+                        {
+                            continue;
+                        }
+                    }
                 }
 
                 if (level == 2 && checkForCheck)
@@ -2792,16 +2820,17 @@ public class ChessClassicEngine
                 }
 
                 // Castling is offered only from the home square with the king flag set and not
-                // from a position in check. The king uses step 2 toward the rook, and the rook
-                // lands beside it (from ± 1).
+                // from a position in check, on the king's own step of 2 toward the rook, and the
+                // rook lands beside it (from ± 1).
                 if (piece > 0 
                     && piecePos == 95 
                     && wKingCastle[1] 
                     && !node.IsCheckNode)
                 {
-                    // Kingside needs f and g empty and the rook's starting value (42) still on h1.
-                    // Queenside is tried only when kingside is not available.
-                    if (boardState[96] == 0 
+                    // Kingside, on the +2 step, needs f and g empty and the rook's starting value
+                    // (42) still on h1. Queenside is on the -2 step.
+                    if (kingMoves[evalIter] == 2
+                     && boardState[96] == 0 
                      && boardState[97] == 0 
                      && boardState[98] == 42 
                      && wKingCastle[2])
@@ -2809,7 +2838,8 @@ public class ChessClassicEngine
                         node.Children.Add(new TreeNode(node, level, piecePos, (sbyte)(piecePos + 2), 
                             (sbyte)98, (sbyte)(piecePos + 1), nodeInCheck));
                     }
-                    else if (boardState[94] == 0 
+                    else if (kingMoves[evalIter] == -2
+                          && boardState[94] == 0 
                           && boardState[93] == 0 
                           && boardState[92] == 0 
                           && boardState[91] == 41 
@@ -2825,7 +2855,8 @@ public class ChessClassicEngine
                     && bKingCastle[1]
                     && !node.IsCheckNode)
                 {
-                    if (boardState[26] == 0 
+                    if (kingMoves[evalIter] == 2
+                     && boardState[26] == 0 
                      && boardState[27] == 0 
                      && boardState[28] == -42 
                      && bKingCastle[2])
@@ -2833,7 +2864,8 @@ public class ChessClassicEngine
                         node.Children.Add(new TreeNode(node, level, piecePos, (sbyte)(piecePos + 2), 
                             (sbyte)28, (sbyte)(piecePos + 1), nodeInCheck));
                     }
-                    else if (boardState[24] == 0 
+                    else if (kingMoves[evalIter] == -2
+                          && boardState[24] == 0 
                           && boardState[23] == 0 
                           && boardState[22] == 0 
                           && boardState[21] == -41 
@@ -3017,8 +3049,9 @@ public class ChessClassicEngine
             board[updateBSFrom] = 0;
 
             // This looks only at the final node's en passant flag and clears the square its parent
-            // moved to, once per replayed step.
-            if (node.IsPassantCapture)
+            // moved to, once per replayed step. A root made no move: GetBestMove takes the pawn
+            // from the live board after the move.
+            if (node.IsPassantCapture && node.ParentNode.MoveTo != 0)
             {
                 board[node.ParentNode.MoveTo] = 0;
             }
@@ -3393,7 +3426,7 @@ public class ChessClassicEngine
 
         // white pawns
         if (whitePawnCount[0] > 0 && whitePawnCount[1] == 0)
-            retVal -= 12;
+            retVal += 12;
         if (whitePawnCount[1] > 0 && whitePawnCount[0] == 0 && whitePawnCount[2] == 0)
             retVal += 14;
         if (whitePawnCount[2] > 0 && whitePawnCount[1] == 0 && whitePawnCount[3] == 0)
@@ -3738,6 +3771,7 @@ public class ChessClassicEngine
                     restorePiece = ((tmpPiece <= 0) ? "white-" : "black-") + tmpPromotionToReplace + "-" + tmpTo[0] + "5";
                     board[playerFrom] = 0;
                     playerPassant = true;
+                    passantSquare = (sbyte)(playerFrom + 10);
                 }
                 else if (playerFrom > 70 && playerFrom < 80)
                 {
@@ -3745,6 +3779,7 @@ public class ChessClassicEngine
                     restorePiece = ((tmpPiece <= 0) ? "white-" : "black-") + tmpPromotionToReplace + "-" + tmpTo[0] + "4";
                     board[playerFrom] = 0;
                     playerPassant = true;
+                    passantSquare = (sbyte)(playerFrom - 10);
                 }
             }
             else
@@ -3951,9 +3986,9 @@ public class ChessClassicEngine
             if (Math.Abs(tmpPiece) < 20)
             {
                 historyMove += "pawn-";
-                // Any two-square pawn move gives the en passant right. passantSquare itself is not
-                // updated here.
+                // Any two-square pawn move gives the en passant right, on its landing square.
                 playerPassant = (Math.Abs(playerTo - playerFrom) == 20);
+                passantSquare = (playerPassant) ? playerTo : (sbyte)0;
             }
             else if (Math.Abs(tmpPiece) > 20 && Math.Abs(tmpPiece) < 30)
             {

@@ -136,6 +136,36 @@ public class EngineTests
         Assert.Equal('R', At(engine, "f1"));
         Assert.Equal(' ', At(engine, "h1"));
         Assert.False(engine.IsPlayValid("king-white-g1-e1"));
+
+        // The player may not castle out of check or across an attacked square.
+        foreach (string rook in new[] { "re8", "rf8" })
+        {
+            ChessClassicEngine attacked = NewEngine();
+            attacked.FillStateWithString(Board("Ke1", "Rh1", "ka8", rook), "True,True,True", "False,False,False", "0", false, "white", false);
+            Assert.False(attacked.IsPlayValid("king-white-e1-g1"));
+        }
+
+        // The computer's replies hold castling once, and not across an attacked square (Rf1 sees f8).
+        foreach (string[] pieces in new[] { new[] { "Ka1", "Pa2", "rh8", "ke8" }, new[] { "Ka1", "Pa2", "rh8", "Rf1", "ke8" } })
+        {
+            int[] replies = new int[2];
+            foreach (int rights in new[] { 0, 1 })
+            {
+                ChessClassicEngine replying = NewEngine();
+                replying.FillStateWithString(Board(pieces), "False,False,False", rights == 1 ? "True,True,True" : "False,False,False", "0", false, "white", false);
+                Play(replying, "a2-a3");
+                replies[rights] = replying.possibleMoves;
+            }
+            Assert.Equal(pieces.Length == 4 ? 1 : 0, replies[1] - replies[0]);
+        }
+
+        // A queen's move from e1 to c1 is not castling.
+        ChessClassicEngine queen = NewEngine();
+        queen.FillStateWithString(Board("Ra1", "Qe1", "Kh1", "kh8"), "True,True,True", "False,False,False", "0", false, "white", false);
+        Play(queen, "e1-c1");
+        Assert.Equal("Qc1", queen.sanMove);
+        Assert.Equal('R', At(queen, "a1"));
+        Assert.Equal(' ', At(queen, "d1"));
     }
 
     [Fact]
@@ -166,6 +196,14 @@ public class EngineTests
         Assert.Equal("n", home.gameMove[4]);
         Assert.Equal('p', At(home, "c6"));
         Assert.Equal('P', At(home, "c7"));
+
+        // 1. e4 dxe3: the computer's only move takes en passant, and the board keeps its border.
+        ChessClassicEngine taken = ComputerGame("white", "Kb6", "Nd7", "Pd3", "Pe2", "ka8", "pd4");
+        Play(taken, "e2-e4");
+        Answer(taken);
+        Assert.Equal("dxe3", taken.sanMove);
+        Assert.Equal(' ', At(taken, "e4"));
+        Assert.StartsWith("99,", taken.GetStateAsString());
     }
 
     [Fact]
@@ -241,6 +279,18 @@ public class EngineTests
         Assert.Equal("y", stalemate.gameMove[7]);
         Assert.True(stalemate.IsStaleMate);
 
+        // In a match, black's quiet move that leaves white no move is stalemate too.
+        ChessClassicEngine quiet = NewEngine();
+        quiet.FillStateWithString(Board("Ka1", "kc2", "qd3"), "False,False,False", "False,False,False", "0", false, "black", false);
+        Play(quiet, "d3-b3");
+        Assert.Equal("y", quiet.gameMove[7]);
+
+        // The computer mated on a kept board has no move to make.
+        ChessClassicEngine mated = ComputerGame("computerBlack", "Kb6", "Qb7", "ka8");
+        Answer(mated);
+        Assert.True(mated.Defeated);
+        Assert.Null(mated.myGameMove);
+
         // Fifty moves without a capture or a pawn move draw the game.
         ChessClassicEngine idle = NewEngine();
         for (int i = 0; i < 12; i++)
@@ -272,6 +322,13 @@ public class EngineTests
         engine.UndoHistoricMove("O-O", true);
         Assert.Equal("white-king-g1-e1", engine.historyMove);
         Assert.Equal("white-rook-f1-h1", engine.historyCastleMove);
+
+        // Undoing an en passant capture gives the right to it back.
+        ChessClassicEngine passant = NewEngine();
+        Play(passant, "e2-e4", "a7-a6", "e4-e5", "d7-d5", "e5-d6");
+        passant.UndoHistoricMove("e5-xd6e.p.", true);
+        Assert.Equal('p', At(passant, "d5"));
+        Assert.True(passant.IsPlayValid("pawn-white-e5-d6"));
     }
 
     [Fact]
