@@ -47,8 +47,9 @@ public GUIAbout () {
 	appStore = PlayIntroSound.sAmzn ? "A" : "G";
 	liteHD =  PlayIntroSound.sLite ? "Lite" : "HD";
   		device = UnityEngine.SystemInfo.deviceModel;
-	// Spaces are pre-encoded as %20 because the subject goes straight into a mailto URL.
-	emailSubject = "Chess"+"%20"+liteHD+"%20"+PlayIntroSound.gameversion+"."+appStore+"%20"+device;
+	// Spaces are pre-encoded as %20, and the device model escaped, because the subject goes
+	// straight into a mailto URL.
+	emailSubject = "Chess"+"%20"+liteHD+"%20"+PlayIntroSound.gameversion+"."+appStore+"%20"+Uri.EscapeDataString(device);
 	// Screens up to 1024 pixels wide use smaller logos and no vertical shift of the text and
 	// buttons.
 	if (UnityEngine.Screen.width <= 1024)

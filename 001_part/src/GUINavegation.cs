@@ -357,8 +357,11 @@ public class GUINavegation : MonoBehaviour
 					currentplayer = 1;
 				}
 				// In online play the two players swap slots for the rematch. The one who was
-				// player1 becomes player2 and does not move first.
+				// player1 becomes player2 and does not move first, and the rounds go with them.
 				if (GUISettingss.selectionMode == 2) {
+					tempscore = rounds1;
+					rounds1 = rounds2;
+					rounds2 = tempscore;
 					if (GUISettingss.player1 == GUIQuabetix.username) {
 						GUISettingss.player2 = GUIQuabetix.username;
 						GUISettingss.player1 = GUIQuabetix.opponent;
@@ -409,6 +412,9 @@ public class GUINavegation : MonoBehaviour
 				finished = false;
 				isStalemate = false;
 				if (GUISettingss.selectionMode == 2) {
+					tempscore = rounds1;
+					rounds1 = rounds2;
+					rounds2 = tempscore;
 					if (GUISettingss.player1 == GUIQuabetix.username) {
 						GUISettingss.player2 = GUIQuabetix.username;
 						GUISettingss.player1 = GUIQuabetix.opponent;

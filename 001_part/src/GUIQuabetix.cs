@@ -285,8 +285,8 @@ public virtual void Gotoplay (int turn)
 		if (! connected)
 		{				
 				// A plain login joins the status prefix and the name with no separator, for
-				// example "available#Android537".
-				WWW hs_send = new WWW (servername + "blab.php?blab_name=" + GUIQuabetix.status + username);
+				// example "available#Android537", escaped so that the '#' reaches the server.
+				WWW hs_send = new WWW (servername + "blab.php?blab_name=" + Uri.EscapeDataString (GUIQuabetix.status + username));
 				yield return hs_send;
 				
 				if (! string.IsNullOrEmpty(hs_send.error))
@@ -398,6 +398,8 @@ public virtual void Gotoplay (int turn)
 			{
 			friendslist = new string[lines.length];
 			this.statuslist = new string[lines.length];
+			// A selection past the end of a shorter list moves to its last row.
+			selectfriend = Math.Min (selectfriend, lines.length - 1);
 
 			int it = 0;
 			while (it	<	lines.length)
@@ -503,12 +505,12 @@ public virtual void Gotoplay (int turn)
 				{
 					if (newmsg.StartsWith (protocol, StringComparison.Ordinal))
 						if (newmsg.IndexOf ("invitation to " + username) > -1)
-								StartCoroutine (SendMsg (protocol 	+ " " + " Invitation denied from " + username + " to " + winner));
+								StartCoroutine (SendMsg (protocol 	+ " Invitation denied from " + username + " to " + winner));
 				}
 				if (! newmsg.StartsWith (protocol, StringComparison.Ordinal))
 					if (newmsg.IndexOf ("invitation to " + username) > -1)
 					{
-					StartCoroutine (SendMsg (protocol 	+ " " + " Different protocols from " + username + " to " + winner));
+					StartCoroutine (SendMsg (protocol 	+ " Different protocols from " + username + " to " + winner));
 					if (invited == string.Empty && invitedby == string.Empty)
 					{
 						errorstring = winner + " sent you an invitation from a different game version. Please make sure you have the latest version installed.";

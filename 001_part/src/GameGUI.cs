@@ -58,6 +58,8 @@ public class GameGUI : MonoBehaviour
         playe2Style.normal.textColor = Color.grey;
         scrollPos = Vector2.zero;
         labelLowerLimit = 130;
+        // Set once, so the move list stays where it is dragged.
+        PlayWindowRect = new Rect(GUISettingss.widthLimit - 270, 80, 250, 330);
 
         // Mode 0 saves under whichever player is not "Computer", mode 1 under player1, mode 2
         // under GUIQuabetix.username; any other mode leaves nameOfFile null.
@@ -149,10 +151,8 @@ public class GameGUI : MonoBehaviour
         int screenWidth = GUISettingss.widthLimit;
         // Virtual height keeps the screen aspect ratio: 1600x900 with a limit of 800 gives 450.
         int heightLimit = (GUISettingss.widthLimit * Screen.height / Screen.width);
-        // Window rects are rebuilt every frame, so any drag position returned by GUI.Window lasts
-        // only for that frame.
+        // The promotion and save rects are rebuilt every frame; the move list's is set in Start.
         windowRect       = new Rect(20, 80, 160, 300);
-        PlayWindowRect   = new Rect(screenWidth - 270, 80, 250, 330);
         saveWindowRect   = new Rect(screenWidth * 0.5f - 200, heightLimit * 0.5f - 95, 400, 190);
         GUI.skin = null;
         ////Player name and time labels

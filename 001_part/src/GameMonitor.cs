@@ -249,8 +249,10 @@ public class GameMonitor : MonoBehaviour {
                     else
                         GUINavegation.winner = GUISettingss.player2;
                 }
+                // Against the computer the player has the light pieces as player1 and the dark
+                // ones as player2.
                 else
-                    GUINavegation.winner = GUISettingss.player1;
+                    GUINavegation.winner = GUISettingss.colorSelection == 0 ? GUISettingss.player1 : GUISettingss.player2;
             }
 
 

@@ -48,7 +48,7 @@ public static class ChatRoom
         switch (page)
         {
             case "blab.php":
-                // A '#' in the address is not sent, so the name comes with the user's first post.
+                // The user's "status#name"; each post sends it again.
                 int id = nextUser++;
                 users[id] = query.TryGetValue("blab_name", out string name) ? name : string.Empty;
                 return string.Join("\n", "<html><head><script type='text/javascript'>", "var ajx_zone=0;", "var ajx_last=" + lines.Count + ";",

@@ -55,6 +55,11 @@ public class MatchTests
         Assert.Contains("label \"Player 2 is the winner.\\n\\nDo you want to start a new game?\"", shows[1]);
         Assert.Equal(Game.Start, Game.Board(shows[0]));
 
+        // Playing dark against the computer, the player who mates is the winner.
+        string won = Game.Play("wait 1\ntap a2\ntap a1\nwait 1.5\nshow\n",
+            Game.DataDirWithBoard("PieceColor=1\nAgainstComputer=True\nTurn=black\n", "h1=90", "g2=17", "h2=18", "a8=-90", "a2=-41"));
+        Assert.Contains("label \"Player 1 is the winner.", Game.Shows(won)[0]);
+
         // Within the trial's ten moves a draw comes from a kept game: the queen's move stalemates.
         string stalemate = Game.Play("wait 0.5\ndrag g5 g6\nwait 0.5\nshow\nclick No\nwait 0.3\nshow\n",
             Game.DataDirWithBoard("SelectionMode=1\nAgainstComputer=False\nTurn=white\nDrag=1\n", "h8=-90", "f7=90", "g5=80"));
