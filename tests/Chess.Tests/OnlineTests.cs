@@ -73,13 +73,18 @@ public class OnlineTests
         }
     }
 
-    private static Process StartRoom(out string room)
+    private static string FreeRoom(out int port)
     {
         TcpListener free = new TcpListener(IPAddress.Loopback, 0);
         free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        port = ((IPEndPoint)free.LocalEndpoint).Port;
         free.Stop();
-        room = "http://127.0.0.1:" + port + "/";
+        return "http://127.0.0.1:" + port + "/";
+    }
+
+    private static Process StartRoom(out string room)
+    {
+        room = FreeRoom(out int port);
         Process server = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "chatroom.exe") + "\" " + port)
         { UseShellExecute = false, RedirectStandardOutput = true });
         server.StandardOutput.ReadLine();
@@ -96,11 +101,35 @@ public class OnlineTests
     }
 
     [Fact]
+    public void LoginSendsTheStatusWithTheName()
+    {
+        // A room that answers nothing and notes the addresses it is asked for, up to the login.
+        string room = FreeRoom(out _), login = string.Empty;
+        HttpListener fake = new HttpListener();
+        fake.Prefixes.Add(room);
+        fake.Start();
+        using (Player a = new Player(room))
+        {
+            a.Send("click Settings", "click Online");
+            while (!login.Contains("blab.php"))
+            {
+                System.Threading.Tasks.Task<HttpListenerContext> request = fake.GetContextAsync();
+                Assert.True(request.Wait(15000));
+                login = request.Result.Request.RawUrl;
+                request.Result.Response.Close();
+            }
+        }
+        fake.Stop();
+        Assert.Contains("blab.php?blab_name=available%23PC", login);
+    }
+
+    [Fact]
     public void LobbyShowsPlayersAndInvitationsThatAreCancelledRefusedOrFromAnotherVersion()
     {
         using (Process server = StartRoom(out string room))
         using (Player a = new Player(room))
         using (Player b = new Player(room))
+        using (WebClient stranger = new WebClient())
         {
             LogIn(a, b);
             string nameA = a.Name(), nameB = b.Name();
@@ -117,19 +146,37 @@ public class OnlineTests
             Assert.Contains(cancelled, a.ShowUntil(s => s.Contains(cancelled)));
             a.ShowUntil(s => s.Contains("button \"Logout\"") && !s.Contains(cancelled));
 
-            using (WebClient stranger = new WebClient())
+            string id = stranger.DownloadString(room + "blab.php?blab_name=available").Split('\n')[7].Replace("ajx_user=parseInt('", "").Replace("');", "");
+            // The stranger's post: a line, or none to read the room.
+            Func<string, string> post = line =>
             {
-                string id = stranger.DownloadString(room + "blab.php?blab_name=available").Split('\n')[7].Replace("ajx_user=parseInt('", "").Replace("');", "");
-                stranger.UploadValues(room + "aroom.php", new NameValueCollection { { "ajx_user", id }, { "ajx_name", "available#Stranger" }, { "ajx_last", "0" }, { "ajx_line", "002 Chess invitation to " + nameA } });
-            }
+                NameValueCollection form = new NameValueCollection { { "ajx_user", id }, { "ajx_name", "available#Stranger" }, { "ajx_last", "0" } };
+                if (line != null) form.Add("ajx_line", line);
+                return Encoding.UTF8.GetString(stranger.UploadValues(room + "aroom.php", form));
+            };
+            post("002 Chess invitation to " + nameA);
             string otherVersion = "label \"Stranger sent you an invitation from a different game version.";
             Assert.Contains(otherVersion, a.ShowUntil(s => s.Contains(otherVersion)));
 
             b.Send("click Invite");
             a.ShowUntil(s => s.Contains(invitation));
+            // While B's invitation waits, A denies the stranger's at once, in the form an inviter reads.
+            post("001 Chess invitation to " + nameA);
+            string denied = "*001 Invitation denied from " + nameA + " to Stranger|", lines = post(null);
+            for (Stopwatch clock = Stopwatch.StartNew(); !lines.Contains(denied) && clock.ElapsedMilliseconds < 15000; lines = post(null)) Thread.Sleep(400);
+            Assert.Contains(denied, lines);
             a.Send("click No");
             string refused = "label \"" + nameA + " did not accept your invitation.\"";
             Assert.Contains(refused, b.ShowUntil(s => s.Contains(refused)));
+
+            // B chooses the stranger, the last row, who then leaves: Invite takes the last row left, B itself.
+            b.Send("click Stranger");
+            b.ShowUntil(s => s.Contains("(*) Stranger"));
+            stranger.DownloadString(room + "logout.php?name=" + id);
+            b.ShowUntil(s => s.Contains("button \"Logout\"") && !s.Contains("Stranger"));
+            b.Send("click Invite");
+            string another = "label \"Please invite another player\"";
+            Assert.Contains(another, b.ShowUntil(s => s.Contains(another)));
 
             a.Send("click Logout");
             Assert.DoesNotContain(nameA, b.ShowUntil(s => s.Contains("button \"Logout\"") && !s.Contains(nameA)));
