@@ -173,7 +173,7 @@ public class OnlineTests
             b.Send("click Stranger");
             b.ShowUntil(s => s.Contains("(*) Stranger"));
             stranger.DownloadString(room + "logout.php?name=" + id);
-            b.ShowUntil(s => s.Contains("button \"Logout\"") && !s.Contains("Stranger"));
+            b.ShowUntil(s => s.Contains("button \"Logout\"") && !s.Contains("Stranger") && !s.Contains(refused));
             b.Send("click Invite");
             string another = "label \"Please invite another player\"";
             Assert.Contains(another, b.ShowUntil(s => s.Contains(another)));
