@@ -2797,8 +2797,8 @@ public class ChessClassicEngine
                         continue;
                     }
 
-                    // A castling king may not cross an attacked square either.
-                    if (Math.Abs(kingMoves[evalIter]) == 2)
+                    // A castling king, on its home square, may not cross an attacked square either.
+                    if (Math.Abs(kingMoves[evalIter]) == 2 && piecePos == ((piece > 0) ? 95 : 25))
                     {
                         auxBoard = (sbyte[])board.Clone();
                         auxBoard[piecePos + kingMoves[evalIter] / 2] = auxBoard[piecePos];

@@ -51,13 +51,7 @@ public class OnlineTests
         }
 
         /// <summary>Shows again every few hundred milliseconds until the show passes the check, within 15 s, and returns that show.</summary>
-        public string ShowUntil(Func<string, bool> check)
-        {
-            Stopwatch clock = Stopwatch.StartNew();
-            string show = Show();
-            while (!check(show) && clock.ElapsedMilliseconds < 15000) show = Show();
-            return show;
-        }
+        public string ShowUntil(Func<string, bool> check) => Until(Show, check);
 
         /// <summary>The player's own name in the lobby: the name whose status is "me".</summary>
         public string Name()
@@ -71,6 +65,15 @@ public class OnlineTests
             process.StandardInput.Close();
             if (!process.WaitForExit(10000)) process.Kill();
         }
+    }
+
+    /// <summary>Reads again until what is read passes the check, within 15 s, and returns the last reading.</summary>
+    private static string Until(Func<string> read, Func<string, bool> check)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        string text = read();
+        while (!check(text) && clock.ElapsedMilliseconds < 15000) text = read();
+        return text;
     }
 
     private static string FreeRoom(out int port)
@@ -162,9 +165,8 @@ public class OnlineTests
             a.ShowUntil(s => s.Contains(invitation));
             // While B's invitation waits, A denies the stranger's at once, in the form an inviter reads.
             post("001 Chess invitation to " + nameA);
-            string denied = "*001 Invitation denied from " + nameA + " to Stranger|", lines = post(null);
-            for (Stopwatch clock = Stopwatch.StartNew(); !lines.Contains(denied) && clock.ElapsedMilliseconds < 15000; lines = post(null)) Thread.Sleep(400);
-            Assert.Contains(denied, lines);
+            string denied = "*001 Invitation denied from " + nameA + " to Stranger|";
+            Assert.Contains(denied, Until(() => { Thread.Sleep(400); return post(null); }, l => l.Contains(denied)));
             a.Send("click No");
             string refused = "label \"" + nameA + " did not accept your invitation.\"";
             Assert.Contains(refused, b.ShowUntil(s => s.Contains(refused)));
