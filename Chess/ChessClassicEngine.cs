@@ -1471,7 +1471,7 @@ public class ChessClassicEngine
                 // boardScore is from the perspective of the temporary myColor.
                 boardScore = GetBoardEvaluation();
 
-                isToSurrender = (tmpPossIsSurrender < 3) ? true : false;
+                isToSurrender = tmpPossIsSurrender < 3;
 
                 // defeated is reset because having moves means the game continues.
                 defeated = false;
@@ -1709,7 +1709,7 @@ public class ChessClassicEngine
                 rootNode.Children.Clear();
                 boardScore = GetBoardEvaluation();
 
-                isToSurrender = (tmpPossIsSurrender < 3) ? true : false;
+                isToSurrender = tmpPossIsSurrender < 3;
             }
             gameMove[6] = (!inCheck || !defeated) ? "n" : "y";
             checkForCheck = false;
@@ -1976,7 +1976,7 @@ public class ChessClassicEngine
 
                 // A two-square pawn advance leaves the en passant right for the opponent. It is
                 // stored as the landing square, as on the human path.
-                playerPassant = (tmpNode.SqPassant != 0) ? true : false;
+                playerPassant = tmpNode.SqPassant != 0;
                 if (playerPassant)
                 {
                     passantSquare = tmpNode.MoveTo;
@@ -2960,7 +2960,7 @@ public class ChessClassicEngine
             bKingCastle[1] = false;
         }
 
-        isCastle = (cFrom != 0) ? true : false;
+        isCastle = cFrom != 0;
 
         if (isCastle)
         {

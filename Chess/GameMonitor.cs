@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 
-using Boo.Lang;
-
 [System.Serializable]
 public class GameMonitor : MonoBehaviour {
 
@@ -135,7 +133,7 @@ public class GameMonitor : MonoBehaviour {
 
         // The engine's SAN prefixes pawn moves with P; it is stripped so pawn moves print as plain
         // squares.
-        if (sanMove[0] == "P"[0])
+        if (sanMove[0] == 'P')
             sanMove = sanMove.Substring(1);
 		
 		//assign the current temp player side
@@ -145,7 +143,7 @@ public class GameMonitor : MonoBehaviour {
 
         //verify and builds the historic play equivalent from the engine returned bits
 
-        if (tempPlayArr[1][0] == "e"[0] && tempPlayArr[2][0] == "g"[0] && (tempPlayArr[0] == "K"))
+        if (tempPlayArr[1][0] == 'e' && tempPlayArr[2][0] == 'g' && (tempPlayArr[0] == "K"))
         {
             //castle on the right side
             lastPlay = "O-O";
@@ -153,7 +151,7 @@ public class GameMonitor : MonoBehaviour {
             strPlay += GUISettingss.playList.length % 2 != 0 ? "black-" : "white-";
             strPlay += "rook-h" + tempPlayArr[1][1] + "-f" + tempPlayArr[2][1];
         }
-        else if (tempPlayArr[1][0] == "e"[0] && tempPlayArr[2][0] == "c"[0] && tempPlayArr[0] == "K")
+        else if (tempPlayArr[1][0] == 'e' && tempPlayArr[2][0] == 'c' && tempPlayArr[0] == "K")
         {
             //castle on the left side
             lastPlay = "O-O-O";

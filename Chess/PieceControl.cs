@@ -129,7 +129,7 @@ public class PieceControl : UnityEngine.MonoBehaviour
   // it, so the first matching piece wins.
   if (!GUISettingss.chessEngine.captureData.Equals(String.Empty))
   {
-  	captureData= GUISettingss.chessEngine.captureData.Split("-"[0]);
+  	captureData= GUISettingss.chessEngine.captureData.Split('-');
   	if (captureData[0].Equals(pieceColor) && captureData[1].Equals(pieceType) && captureData[2].Equals(boardPos))
   	{
   		GUISettingss.chessEngine.captureData = String.Empty;
@@ -140,21 +140,21 @@ public class PieceControl : UnityEngine.MonoBehaviour
   // the new square.
   if (!GUISettingss.chessEngine.historyMove.Equals(String.Empty))
   {
-  	captureData= GUISettingss.chessEngine.historyMove.Split("-"[0]);
+  	captureData= GUISettingss.chessEngine.historyMove.Split('-');
   	if (captureData[0].Equals(pieceColor) && captureData[1].Equals(pieceType) && captureData[2].Equals(boardPos))
   	{
   		boardPos=captureData[3];
-  		myTransform.position = ((UnityEngine.GameObject)(board.transform.Find(this.boardPos).gameObject)).transform.position;
+  		myTransform.position = board.transform.Find(this.boardPos).position;
   		GUISettingss.chessEngine.historyMove= String.Empty;
   	}
   }
   if (!GUISettingss.chessEngine.historyCastleMove.Equals(String.Empty))
   {
-  	captureData= GUISettingss.chessEngine.historyCastleMove.Split("-"[0]);
+  	captureData= GUISettingss.chessEngine.historyCastleMove.Split('-');
   	if (captureData[0].Equals(pieceColor) && captureData[1].Equals(pieceType) && captureData[2].Equals(boardPos))
   	{
   		boardPos=captureData[3];
-  		myTransform.position = ((UnityEngine.GameObject)(board.transform.Find(this.boardPos).gameObject)).transform.position;
+  		myTransform.position = board.transform.Find(this.boardPos).position;
   		GUISettingss.chessEngine.historyCastleMove= String.Empty;
   	}
   }
@@ -165,17 +165,14 @@ public class PieceControl : UnityEngine.MonoBehaviour
   {
   	imMoving = true;
   	boardPos = GUISettingss.chessEngine.castleTo;
-   	myDest = ((UnityEngine.GameObject)(board.transform.Find(this.boardPos).gameObject)).transform.position;
+   	myDest = board.transform.Find(this.boardPos).position;
    	myDir = (myDest - myTransform.position).normalized;
    	movStage = 0;
-      {
         // Lifts the piece 1.5 units so it travels above the others; the lerp target keeps the same
         // lift.
-        float raisedY = myTransform.position.y + 1.5f;
         UnityEngine.Vector3 raisedPos = myTransform.position;
-        raisedPos.y = raisedY;
+        raisedPos.y += 1.5f;
         myTransform.position = raisedPos;
-      }
   	camCon.PlayGrab();
   	GUISettingss.chessEngine.castleFrom = String.Empty;
   	GUISettingss.chessEngine.castleTo = String.Empty;
@@ -187,15 +184,12 @@ public class PieceControl : UnityEngine.MonoBehaviour
   	// Stays false until the animation branch finishes, so other code can wait on the move.
   	ChessManager.turnComplete = false;
   	boardPos = GUISettingss.chessEngine.moveTo;
-   	myDest = ((UnityEngine.GameObject)(board.transform.Find(this.boardPos).gameObject)).transform.position;
+   	myDest = board.transform.Find(this.boardPos).position;
    	myDir = (myDest - myTransform.position).normalized;
    	movStage = 0;
-      {
-        float raisedY = myTransform.position.y + 1.5f;
         UnityEngine.Vector3 raisedPos = myTransform.position;
-        raisedPos.y = raisedY;
+        raisedPos.y += 1.5f;
         myTransform.position = raisedPos;
-      }
   	camCon.PlayGrab();
   	
   	// Promotion and online sending are set here only in tap mode; in drag mode InMouseUp does it
@@ -206,8 +200,8 @@ public class PieceControl : UnityEngine.MonoBehaviour
 	  	boardManager.onlineMessage = GUISettingss.chessEngine.moveFrom + "-" + GUISettingss.chessEngine.moveTo;
   		// A pawn reaching its last rank promotes only when the engine has not already chosen a
   		// piece in iPromote.
-  		ChessManager.isPromotion = System.Boolean.Parse((((pieceColor.Equals("white")) && (pieceType.Equals("pawn")) && (boardPos[1]==('8'))) || ((pieceColor.Equals("black")) && (pieceType.Equals("pawn")) && (boardPos[1]==('1')))) && GUISettingss.chessEngine.iPromote.Equals(String.Empty) ? "true" : "false");
-  		if (System.Convert.ToBoolean(ChessManager.isPromotion))
+  		ChessManager.isPromotion = (((pieceColor.Equals("white")) && (pieceType.Equals("pawn")) && (boardPos[1]==('8'))) || ((pieceColor.Equals("black")) && (pieceType.Equals("pawn")) && (boardPos[1]==('1')))) && GUISettingss.chessEngine.iPromote.Equals(String.Empty);
+  		if (ChessManager.isPromotion)
   			{
   				boardManager.promotedPiece = this.gameObject;
   				boardManager.promotedSq = boardPos;
@@ -251,17 +245,14 @@ public virtual void  InMouseDown (){
   {
     screenSpace = UnityEngine.Camera.main.WorldToScreenPoint(myTransform.position);
     originalrotation = myTransform.rotation;
-      {
-        float raisedY = myTransform.position.y + 2f;
         UnityEngine.Vector3 raisedPos = myTransform.position;
-        raisedPos.y = raisedY;
+        raisedPos.y += 2f;
         myTransform.position = raisedPos;
-      }
   	camCon.PlayGrab();
     
    // Shifts the depth by the finger's vertical distance from the piece, scaled by cot of the
-   // camera tilt in degrees (0.017453292 is pi/180); a tilt of 0 divides by zero.
-   newz = screenSpace.z + ((UnityEngine.Input.mousePosition.y)-((screenSpace.y)))*0.03f*UnityEngine.Mathf.Cos((CameraControl.y)*0.017453292f)/UnityEngine.Mathf.Sin((CameraControl.y)*0.017453292f);
+   // camera tilt in degrees; a tilt of 0 divides by zero.
+   newz = screenSpace.z + ((UnityEngine.Input.mousePosition.y)-((screenSpace.y)))*0.03f*UnityEngine.Mathf.Cos(CameraControl.y*UnityEngine.Mathf.Deg2Rad)/UnityEngine.Mathf.Sin(CameraControl.y*UnityEngine.Mathf.Deg2Rad);
     // Keeps the grab offset so the piece doesn't jump to sit under the finger.
     offset = myTransform.position - UnityEngine.Camera.main.ScreenToWorldPoint(new UnityEngine.Vector3(UnityEngine.Input.mousePosition.x,UnityEngine.Input.mousePosition.y,
     	newz));
@@ -274,21 +265,13 @@ public virtual void  InMouseDrag (){
     // Only x and z follow the finger; the height stays raised from InMouseDown.
     if (GUISettingss.chessEngine.IsFinished && imPicked)
   {
-  newz = screenSpace.z + ((UnityEngine.Input.mousePosition.y)-((screenSpace.y)))*0.03f*UnityEngine.Mathf.Cos((CameraControl.y)*0.017453292f)/UnityEngine.Mathf.Sin((CameraControl.y)*0.017453292f);
+  newz = screenSpace.z + ((UnityEngine.Input.mousePosition.y)-((screenSpace.y)))*0.03f*UnityEngine.Mathf.Cos(CameraControl.y*UnityEngine.Mathf.Deg2Rad)/UnityEngine.Mathf.Sin(CameraControl.y*UnityEngine.Mathf.Deg2Rad);
 	curScreenSpace = new UnityEngine.Vector3(UnityEngine.Input.mousePosition.x,UnityEngine.Input.mousePosition.y, newz);
 	curPosition = UnityEngine.Camera.main.ScreenToWorldPoint(curScreenSpace)+offset;
-  	{
-        float newX = curPosition.x;
         UnityEngine.Vector3 draggedPos = myTransform.position;
-        draggedPos.x = newX;
+        draggedPos.x = curPosition.x;
+        draggedPos.z = curPosition.z;
         myTransform.position = draggedPos;
-      }
-    {
-        float newZ = curPosition.z;
-        UnityEngine.Vector3 draggedPos = myTransform.position;
-        draggedPos.z = newZ;
-        myTransform.position = draggedPos;
-      }
   	// Clears the previous highlight every frame, then marks the hovered square only if the move is
   	// legal.
   	if (tmpComtrol != null) tmpComtrol.SetSelected(false);
@@ -300,7 +283,7 @@ public virtual void  InMouseDrag (){
 	else
 	{
 	  	possibleDest = ConvertToBoardBlock(ConvertCoordinates(myTransform.position.x,constOffset),ConvertCoordinates(myTransform.position.z,constOffset));
-	  	tmpComtrol = (SquareControl) ((SquareControl)board.transform.Find(possibleDest).GetComponent(typeof(SquareControl)));
+	  	tmpComtrol = (SquareControl)board.transform.Find(possibleDest).GetComponent(typeof(SquareControl));
 		if (GUISettingss.chessEngine.IsPlayValid(pieceType+"-"+pieceColor+"-"+boardPos+"-"+possibleDest))  
 			tmpComtrol.SetSelected(true);
 	}
@@ -327,7 +310,7 @@ public virtual void  InMouseUp (){
 		    UnityEngine.Transform curParent= board.transform.Find(possibleDest);
 		    
 	        myTransform.position = curParent.position;
-	        ((SquareControl)((SquareControl)curParent.GetComponent(typeof(SquareControl)))).SetSelected(false);
+	        ((SquareControl)curParent.GetComponent(typeof(SquareControl))).SetSelected(false);
 			// The online message and the engine update both use the old square before boardPos is
 			// overwritten.
 			boardManager.onlineMessage=boardPos+"-"+possibleDest;
@@ -338,8 +321,8 @@ public virtual void  InMouseUp (){
 			originaly=myTransform.position.y;
 			originalz=myTransform.position.z;
 	        CameraControl.isChangeTurn = !GUISettingss.chessEngine.isAgainstComputer && GUISettingss.selectionMode == 1;
-	        ChessManager.isPromotion = System.Boolean.Parse(((pieceColor.Equals("white")) && (pieceType.Equals("pawn")) && (boardPos[1]==('8'))) || ((pieceColor.Equals("black")) && (pieceType.Equals("pawn")) && (boardPos[1]==('1'))) ? "true" : "false");
-	        if (System.Convert.ToBoolean(ChessManager.isPromotion))
+	        ChessManager.isPromotion = ((pieceColor.Equals("white")) && (pieceType.Equals("pawn")) && (boardPos[1]==('8'))) || ((pieceColor.Equals("black")) && (pieceType.Equals("pawn")) && (boardPos[1]==('1')));
+	        if (ChessManager.isPromotion)
   			{
   				boardManager.promotedPiece = this.gameObject;
   				boardManager.promotedSq = boardPos;
@@ -361,11 +344,11 @@ public virtual void  InMouseUp (){
 /// Ceil makes the result 1-based, matching the xCoord-1 index in ConvertToBoardBlock.
 /// </summary>
 public virtual int ConvertCoordinates (float oldCoord, float conversion){
-	 float flr = UnityEngine.Mathf.Ceil((oldCoord + conversion) * constLenght); return (int)flr;
+	 return (int)UnityEngine.Mathf.Ceil((oldCoord + conversion) * constLenght);
 }
 public virtual string ConvertToBoardBlock (int xCoord, int zCoord){
 	// Combines a file letter and rank number into the square's child name, the name
 	// board.transform.Find looks up.
-	return  ((System.String)(ChessManager.lettersCood[xCoord-1])) + (zCoord).ToString();
+	return  ChessManager.lettersCood[xCoord-1] + (zCoord).ToString();
 }
 }

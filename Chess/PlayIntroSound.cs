@@ -74,8 +74,8 @@ public class PlayIntroSound : MonoBehaviour
         GUISettingss.volumeFX = PlayerPrefs.GetFloat("VolumeFX", 1.0f);
         GUISettingss.volumeBG = PlayerPrefs.GetFloat("VolumeBG", 0.5f);
 
-        GUISettingss.dragnDrop = (PlayerPrefs.GetInt("Drag", 0) == 1) ? true : false;
-        GUISettingss.canSave = (PlayerPrefs.GetInt("CanSave", 1) == 1) ? true : false;
+        GUISettingss.dragnDrop = PlayerPrefs.GetInt("Drag", 0) == 1;
+        GUISettingss.canSave = PlayerPrefs.GetInt("CanSave", 1) == 1;
 
         GUISettingss.colorSelection = PlayerPrefs.GetInt("PieceColor", 0);
         // A stored en passant value that does not parse as a signed byte (-128 to 127) falls back
@@ -154,8 +154,6 @@ public class PlayIntroSound : MonoBehaviour
 
     public virtual IEnumerator LoadGame()
     {
-        var CurrentStep = "LOADGAME";
-
         // The short wait lets the loading screen draw at least once before the scene switch.
         yield return new WaitForSeconds(0.1f);
 
@@ -174,8 +172,7 @@ public class PlayIntroSound : MonoBehaviour
         // The 1024-square logo is centered in the scaled GUI space.
         GUI.Box(new Rect(newWidth / 2 - 512, newHeight / 2 - 512, 1024, 1024), MyLogoTexture);
 
-        var verticalSpace = 0;
-        GUI.Label(new Rect(newWidth - 160, newHeight - 50 - verticalSpace, 160, 25+25), "Loading...", CustomText);
+        GUI.Label(new Rect(newWidth - 160, newHeight - 50, 160, 25+25), "Loading...", CustomText);
     }
 
     public virtual void PopulatePlayList()

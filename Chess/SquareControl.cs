@@ -48,13 +48,9 @@ public virtual void  SetSelected (bool selected){
 	{
 	    isSelected = selected;
 	    myRenderer.material.mainTexture = (!isSelected) ? neutralTexture : selectedTexture;
-	    float scaleX = (!isSelected) ? 1 : markscale;
 	    UnityEngine.Vector3 scale = myTransform.localScale;
-	    scale.x = scaleX;
-	    myTransform.localScale = scale;
-	    float scaleZ = (!isSelected) ? 1 : markscale;
-	    scale = myTransform.localScale;
-	    scale.z = scaleZ;
+	    scale.x = (!isSelected) ? 1 : markscale;
+	    scale.z = (!isSelected) ? 1 : markscale;
 	    myTransform.localScale = scale;
 	    myRenderer.enabled = isSelected;
 	}
@@ -65,13 +61,9 @@ public virtual void  SetCheck (bool check){
 	{
 	    isCheck = check;
 	    myRenderer.material.mainTexture = (!isCheck) ? neutralTexture : checkTexture;
-	    float scaleX = (!isCheck) ? 1 : markscale;
 	    UnityEngine.Vector3 scale = myTransform.localScale;
-	    scale.x = scaleX;
-	    myTransform.localScale = scale;
-	    float scaleZ = (!isCheck) ? 1 : markscale;
-	    scale = myTransform.localScale;
-	    scale.z = scaleZ;
+	    scale.x = (!isCheck) ? 1 : markscale;
+	    scale.z = (!isCheck) ? 1 : markscale;
 	    myTransform.localScale = scale;
 	    myRenderer.enabled = isCheck;
 	}

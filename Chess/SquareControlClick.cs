@@ -18,7 +18,7 @@ public class SquareControlClick : UnityEngine.MonoBehaviour
 	private bool clickup;
 public virtual void  Start (){
 	// Needs an object named "ChessBoard" holding a ChessManager; Find returns null without it.
-	manager = (ChessManager) ((ChessManager)UnityEngine.GameObject.Find("ChessBoard").GetComponent(typeof(ChessManager)));
+	manager = (ChessManager)UnityEngine.GameObject.Find("ChessBoard").GetComponent(typeof(ChessManager));
 	myTransform = transform;
 	myRenderer = renderer;
 	myName = this.gameObject.name;
@@ -82,7 +82,7 @@ public virtual void  InMouseDown (){
 		if (GUISettingss.chessEngine.IsSquareValid(myName))
 		{
 			
-			((SquareControlClick)((SquareControlClick)myTransform.parent.Find(manager.selectedSquare).GetComponent(typeof(SquareControlClick)))).SetSelected(false);
+			((SquareControlClick)myTransform.parent.Find(manager.selectedSquare).GetComponent(typeof(SquareControlClick))).SetSelected(false);
 			SetSelected(true);
 			manager.selectedSquare = myName;
 		}
