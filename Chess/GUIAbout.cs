@@ -69,39 +69,37 @@ public GUIAbout () {
    // Scales the GUI uniformly by screen width over widthLimit, so layout coordinates are in a
    // virtual space widthLimit wide.
    UnityEngine.GUI.matrix = UnityEngine.Matrix4x4.TRS(UnityEngine.Vector3.zero, UnityEngine.Quaternion.AngleAxis(0, new UnityEngine.Vector3(0,1,0)), new UnityEngine.Vector3(1f*UnityEngine.Screen.width/GUISettingss.widthLimit,1f*UnityEngine.Screen.width/GUISettingss.widthLimit,1));
-	// dy is the virtual width and is used for horizontal centring; dx is the matching virtual
-	// height.
-	int dy = GUISettingss.widthLimit;
-	int dx = GUISettingss.widthLimit*(UnityEngine.Screen.height)/UnityEngine.Screen.width;
+	// The virtual width, used for horizontal centring.
+	int width = GUISettingss.widthLimit;
 	UnityEngine.GUI.skin = skinrest;
 		
 	// seqstate picks which of the three intro items shows; TimeSequencer cycles it through 0, 1,
 	// 2.
 	if (seqstate==0)
-  	UnityEngine.GUI.Box(new UnityEngine.Rect(dy*0.5f-gameLogoSize*0.5f,60,gameLogoSize,gameLogoSize), GameLogo);	
+  	UnityEngine.GUI.Box(new UnityEngine.Rect(width*0.5f-gameLogoSize*0.5f,60,gameLogoSize,gameLogoSize), GameLogo);	
   	if (seqstate==1)
-  	UnityEngine.GUI.Label(new UnityEngine.Rect(dy*0.5f-200,220+yShift*0.5f,400,80), "Created by",TitleText);
+  	UnityEngine.GUI.Label(new UnityEngine.Rect(width*0.5f-200,220+yShift*0.5f,400,80), "Created by",TitleText);
   	if (seqstate==2)
-  	UnityEngine.GUI.Box(new UnityEngine.Rect(dy*0.5f-quabeTixLogoSize*0.5f,80,quabeTixLogoSize,quabeTixLogoSize), quabeTixLogo);
+  	UnityEngine.GUI.Box(new UnityEngine.Rect(width*0.5f-quabeTixLogoSize*0.5f,80,quabeTixLogoSize,quabeTixLogoSize), quabeTixLogo);
   	
   	System.String str = null;
   	// unlocked is an object; Convert.ToBoolean turns null into false, so an unset value shows the
   	// Lite text.
   	if (System.Convert.ToBoolean(unlocked))  {
   	str = "Thank you for supporting our developing efforts.\n\nSend your questions or comments to info@studio.example.\n\nFind more games and information at www.studio.example.";
-  	UnityEngine.GUI.Label(new UnityEngine.Rect(dy/2-200,80,400,80), "Chess", TitleText);
+  	UnityEngine.GUI.Label(new UnityEngine.Rect(width/2-200,80,400,80), "Chess", TitleText);
   	}
   	else
   	{
   	str = "If you enjoy this game and want to play the unlimited version, please support our efforts by purchasing the Chess HD game on the App Store.\n\nFind more games and information at www.studio.example.";
-  	UnityEngine.GUI.Label(new UnityEngine.Rect(dy/2-200,80,400,80), "Chess Lite", TitleText);
+  	UnityEngine.GUI.Label(new UnityEngine.Rect(width/2-200,80,400,80), "Chess Lite", TitleText);
   	}
-  	UnityEngine.GUI.Label(new UnityEngine.Rect(dy/2-60,110,400,80), "Version "+PlayIntroSound.gameversion, CustomText);
-  	UnityEngine.GUI.Label(new UnityEngine.Rect(dy/2-320,340+yShift,490,400), str, CustomText);
+  	UnityEngine.GUI.Label(new UnityEngine.Rect(width/2-60,110,400,80), "Version "+PlayIntroSound.gameversion, CustomText);
+  	UnityEngine.GUI.Label(new UnityEngine.Rect(width/2-320,340+yShift,490,400), str, CustomText);
   	if(System.Convert.ToBoolean(unlocked))  {
-  		if (UnityEngine.GUI.Button(new UnityEngine.Rect(dy/2+180,410+yShift,140,60), "Email"))
+  		if (UnityEngine.GUI.Button(new UnityEngine.Rect(width/2+180,410+yShift,140,60), "Email"))
 			UnityEngine.Application.OpenURL("mailto:info@studio.example?subject="+emailSubject);
-  		if (UnityEngine.GUI.Button(new UnityEngine.Rect(dy/2+180,340+yShift,140,60), "More Games"))
+  		if (UnityEngine.GUI.Button(new UnityEngine.Rect(width/2+180,340+yShift,140,60), "More Games"))
   			if (amznVersion)
 	  			UnityEngine.Application.OpenURL("http://www.amazon.com/gp/mas/dl/android?p=com.quabetix.ChessHD&showAll=1");
   			else
@@ -110,14 +108,14 @@ public GUIAbout () {
 	}
   	else
   	{
-  		if (UnityEngine.GUI.Button(new UnityEngine.Rect(dy/2+180,300+yShift,140,60), "Buy Now"))
+  		if (UnityEngine.GUI.Button(new UnityEngine.Rect(width/2+180,300+yShift,140,60), "Buy Now"))
 	  		if (amznVersion)
 		  		UnityEngine.Application.OpenURL("http://www.amazon.com/gp/mas/dl/android?p=com.quabetix.ChessHD");
   			else
 		  		UnityEngine.Application.OpenURL("market://details?id=com.quabetix.ChessHD");
-  		if (UnityEngine.GUI.Button(new UnityEngine.Rect(dy/2+180,440+yShift,140,60), "Email"))
+  		if (UnityEngine.GUI.Button(new UnityEngine.Rect(width/2+180,440+yShift,140,60), "Email"))
 			UnityEngine.Application.OpenURL("mailto:info@studio.example?subject="+emailSubject);
-  		if (UnityEngine.GUI.Button(new UnityEngine.Rect(dy/2+180,370+yShift,140,60), "More Games"))
+  		if (UnityEngine.GUI.Button(new UnityEngine.Rect(width/2+180,370+yShift,140,60), "More Games"))
   			if (amznVersion)
 	  			UnityEngine.Application.OpenURL("http://www.amazon.com/gp/mas/dl/android?p=com.quabetix.ChessHD&showAll=1");
   			else

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using System.Collections;
 
@@ -100,17 +99,17 @@ public class GUINavegation : MonoBehaviour
 	public virtual IEnumerator Listen ()
 	{
 		while (gameStarted && GUIQuabetix.loggedin) {
-			WWWForm wWWForm = new WWWForm ();
-			wWWForm.AddField ("ajx_user", GUIQuabetix.userid);
-			wWWForm.AddField ("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
-			wWWForm.AddField ("ajx_last", GUIQuabetix.lastID);
-			wWWForm.AddField ("ajx_zone", 0);
-			wWWForm.AddField ("rnd", 36843314);
-			WWW wWW = new WWW (GUIQuabetix.servername + "aroom.php", wWWForm);
-			yield return wWW;
-			if (string.IsNullOrEmpty (wWW.error) && wWW.text.IndexOf ("^") > 0) {
-				GUIQuabetix.lastID = wWW.text.Substring (0, wWW.text.IndexOf ("^"));
-				foreach (string line in wWW.text.Split ('^') [1].Split ('|')) {
+			WWWForm form = new WWWForm ();
+			form.AddField ("ajx_user", GUIQuabetix.userid);
+			form.AddField ("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
+			form.AddField ("ajx_last", GUIQuabetix.lastID);
+			form.AddField ("ajx_zone", 0);
+			form.AddField ("rnd", 36843314);
+			WWW hs_send = new WWW (GUIQuabetix.servername + "aroom.php", form);
+			yield return hs_send;
+			if (string.IsNullOrEmpty (hs_send.error) && hs_send.text.IndexOf ("^") > 0) {
+				GUIQuabetix.lastID = hs_send.text.Substring (0, hs_send.text.IndexOf ("^"));
+				foreach (string line in hs_send.text.Split ('^') [1].Split ('|')) {
 					string[] fields = line.Split (new char[] { '*' }, 3);
 					if (fields.Length == 3 && fields [1].Substring (fields [1].IndexOf ("#") + 1) == GUIQuabetix.opponent) {
 						ReadMsg (fields [2]);
@@ -148,22 +147,22 @@ public class GUINavegation : MonoBehaviour
 		// The GUI is laid out in a virtual space GUISettingss.widthLimit units wide and scaled
 		// uniformly by screen width. With a limit of 1280 on a 640-wide screen, the scale is 0.5
 		// on both axes.
-		GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.AngleAxis (0f, new Vector3 (0f, 1f, 0f)), new Vector3 ((float)Screen.width / (float)GUISettingss.widthLimit * 1f, (float)Screen.width / (float)GUISettingss.widthLimit * 1f, 1f));
+		GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.AngleAxis (0f, new Vector3 (0f, 1f, 0f)), new Vector3 ((float)Screen.width / GUISettingss.widthLimit, (float)Screen.width / GUISettingss.widthLimit, 1f));
 		int widthLimit = GUISettingss.widthLimit;
 		// This is the virtual height that keeps the screen's aspect ratio. With a limit of 1280 on
 		// a 640x480 screen, it is 1280*480/640 = 960. Dialogs are centred on half of it.
-		int num = GUISettingss.widthLimit * Screen.height / Screen.width;
+		int heightLimit = GUISettingss.widthLimit * Screen.height / Screen.width;
 		if (GUISettingss.selectionMode == 2 && GUIQuabetix.loggedin && gameStarted) {
 			GUI.skin = skinleft;
-			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 240), 0f, 160f, 60f), "Chat")) {
+			if (GUI.Button (new Rect (widthLimit / 2 - 240, 0f, 160f, 60f), "Chat")) {
 				showchat = !showchat;
 			}
 			GUI.skin = skincenter;
-			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 80), 0f, 160f, 60f), "Surrender")) {
+			if (GUI.Button (new Rect (widthLimit / 2 - 80, 0f, 160f, 60f), "Surrender")) {
 				isPlayerSurrender = true;
 			}
 			GUI.skin = skinright;
-			if (GUI.Button (new Rect ((float)(widthLimit / 2 + 80), 0f, 160f, 60f), "Logout")) {
+			if (GUI.Button (new Rect (widthLimit / 2 + 80, 0f, 160f, 60f), "Logout")) {
 				StopGame ();
 				Application.LoadLevel ("Settings");
 			}
@@ -173,16 +172,12 @@ public class GUINavegation : MonoBehaviour
 			} else {
 				gamebuttontitle = "Game";
 			}
-			bool enabled = RuntimeServices.ToBool (ChessManager.turnComplete);
-			if (enabled) {
-				enabled = GUISettingss.chessEngine.IsFinished;
-			}
-			GUI.enabled = enabled;
+			GUI.enabled = ChessManager.turnComplete && GUISettingss.chessEngine.IsFinished;
 			GUI.skin = skinleft;
 			// The click is checked again even though GUI.enabled already greys the button out.
 			// This stops a new game from starting while the computer is to move or the engine is
 			// still busy.
-			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 320), 0f, 160f, 60f), gamebuttontitle) && !GUISettingss.chessEngine.GameTurn.Contains ("computer") && RuntimeServices.ToBool (ChessManager.turnComplete) && GUISettingss.chessEngine.IsFinished) {
+			if (GUI.Button (new Rect (widthLimit / 2 - 320, 0f, 160f, 60f), gamebuttontitle) && !GUISettingss.chessEngine.GameTurn.Contains ("computer") && ChessManager.turnComplete && GUISettingss.chessEngine.IsFinished) {
 				GUISettingss.startNewGame = false;
 				GUISettingss.gameReady = false;
 				if (gamebuttontitle == "New Game") {
@@ -257,11 +252,11 @@ public class GUINavegation : MonoBehaviour
 				StartCoroutine (LoadGame ());
 			}
 			GUI.skin = skincenter;
-			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 160), 0f, 160f, 60f), "Settings")) {
+			if (GUI.Button (new Rect (widthLimit / 2 - 160, 0f, 160f, 60f), "Settings")) {
 				// The current players and colours are taken as a snapshot before leaving. The Game
 				// button compares against this snapshot to decide whether a reset is needed.
 				SetOldValues ();
-				if (!GUISettingss.chessEngine.GameTurn.Contains ("computer") && RuntimeServices.ToBool (ChessManager.turnComplete) && GUISettingss.chessEngine.IsFinished) {
+				if (!GUISettingss.chessEngine.GameTurn.Contains ("computer") && ChessManager.turnComplete && GUISettingss.chessEngine.IsFinished) {
 					GUISettingss.chessEngine.StopThread ();
 					GUISettingss.isLoadedMatch = false;
 					Application.LoadLevel ("Settings");
@@ -270,9 +265,9 @@ public class GUINavegation : MonoBehaviour
 				// About buttons set it only on success.
 				gamestate = "CONTINUE";
 			}
-			if (GUI.Button (new Rect ((float)(widthLimit / 2), 0f, 160f, 60f), "Instructions")) {
+			if (GUI.Button (new Rect (widthLimit / 2, 0f, 160f, 60f), "Instructions")) {
 				SetOldValues ();
-				if (!GUISettingss.chessEngine.GameTurn.Contains ("computer") && RuntimeServices.ToBool (ChessManager.turnComplete) && GUISettingss.chessEngine.IsFinished) {
+				if (!GUISettingss.chessEngine.GameTurn.Contains ("computer") && ChessManager.turnComplete && GUISettingss.chessEngine.IsFinished) {
 					GUISettingss.chessEngine.StopThread ();
 					GUISettingss.isLoadedMatch = false;
 					Application.LoadLevel ("Instructions");
@@ -280,9 +275,9 @@ public class GUINavegation : MonoBehaviour
 				}
 			}
 			GUI.skin = skinright;
-			if (GUI.Button (new Rect ((float)(widthLimit / 2 + 160), 0f, 160f, 60f), "About")) {
+			if (GUI.Button (new Rect (widthLimit / 2 + 160, 0f, 160f, 60f), "About")) {
 				SetOldValues ();
-				if (!GUISettingss.chessEngine.GameTurn.Contains ("computer") && RuntimeServices.ToBool (ChessManager.turnComplete) && GUISettingss.chessEngine.IsFinished) {
+				if (!GUISettingss.chessEngine.GameTurn.Contains ("computer") && ChessManager.turnComplete && GUISettingss.chessEngine.IsFinished) {
 					GUISettingss.chessEngine.StopThread ();
 					GUISettingss.isLoadedMatch = false;
 					Application.LoadLevel ("About");
@@ -293,18 +288,18 @@ public class GUINavegation : MonoBehaviour
 			// The one-item SelectionGrid sits over the button of the active screen and marks it as
 			// selected.
 			if (Application.loadedLevelName == "Settings") {
-				GUI.SelectionGrid (new Rect ((float)(widthLimit / 2 - 160), 0f, 160f, 60f), 0, new string[] {
+				GUI.SelectionGrid (new Rect (widthLimit / 2 - 160, 0f, 160f, 60f), 0, new string[] {
 					"Settings"
 				}, 1);
 			}
 			if (Application.loadedLevelName == "Instructions") {
-				GUI.SelectionGrid (new Rect ((float)(widthLimit / 2), 0f, 160f, 60f), 0, new string[] {
+				GUI.SelectionGrid (new Rect (widthLimit / 2, 0f, 160f, 60f), 0, new string[] {
 					"Instructions"
 				}, 1);
 			}
 			GUI.skin = skinright;
 			if (Application.loadedLevelName == "About") {
-				GUI.SelectionGrid (new Rect ((float)(widthLimit / 2 + 160), 0f, 160f, 60f), 0, new string[] {
+				GUI.SelectionGrid (new Rect (widthLimit / 2 + 160, 0f, 160f, 60f), 0, new string[] {
 					"About"
 				}, 1);
 			}
@@ -317,12 +312,12 @@ public class GUINavegation : MonoBehaviour
 		// The surrender dialogs, the end-of-match dialogs and the loading label are drawn in every
 		// mode. Only the chat window needs online play.
 		if (isPlayerSurrender && messagenabler) {
-			GUI.Label (new Rect ((float)(widthLimit / 2 - 200), (float)(num / 2 - 150), 400f, 300f), string.Empty, "box");
-			GUI.Label (new Rect ((float)(widthLimit / 2 - 150), (float)(num / 2 - 100), 300f, 200f), "Are you sure you want to give up the match?");
-			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 100), (float)(num / 2 + 60), 80f, 60f), "No")) {
+			GUI.Label (new Rect (widthLimit / 2 - 200, heightLimit / 2 - 150, 400f, 300f), string.Empty, "box");
+			GUI.Label (new Rect (widthLimit / 2 - 150, heightLimit / 2 - 100, 300f, 200f), "Are you sure you want to give up the match?");
+			if (GUI.Button (new Rect (widthLimit / 2 - 100, heightLimit / 2 + 60, 80f, 60f), "No")) {
 				isPlayerSurrender = false;
 			}
-			if (GUI.Button (new Rect ((float)(widthLimit / 2 + 20), (float)(num / 2 + 60), 80f, 60f), "Yes")) {
+			if (GUI.Button (new Rect (widthLimit / 2 + 20, heightLimit / 2 + 60, 80f, 60f), "Yes")) {
 				finished = true;
 				isPlayerSurrender = false;
 				// The local player gave up, so the opponent is recorded as the winner before the
@@ -332,21 +327,21 @@ public class GUINavegation : MonoBehaviour
 			}
 		}
 		if (isSurrender && messagenabler) {
-			GUI.Label (new Rect ((float)(widthLimit / 2 - 200), (float)(num / 2 - 150), 400f, 300f), string.Empty, "box");
-			GUI.Label (new Rect ((float)(widthLimit / 2 - 150), (float)(num / 2 - 100), 300f, 200f), "Is appears that " + winner + " will win this match.\n\nDo you want to continue playing?");
-			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 100), (float)(num / 2 + 60), 80f, 60f), "Yes")) {
+			GUI.Label (new Rect (widthLimit / 2 - 200, heightLimit / 2 - 150, 400f, 300f), string.Empty, "box");
+			GUI.Label (new Rect (widthLimit / 2 - 150, heightLimit / 2 - 100, 300f, 200f), "Is appears that " + winner + " will win this match.\n\nDo you want to continue playing?");
+			if (GUI.Button (new Rect (widthLimit / 2 - 100, heightLimit / 2 + 60, 80f, 60f), "Yes")) {
 				isSurrender = false;
 			}
-			if (GUI.Button (new Rect ((float)(widthLimit / 2 + 20), (float)(num / 2 + 60), 80f, 60f), "No")) {
+			if (GUI.Button (new Rect (widthLimit / 2 + 20, heightLimit / 2 + 60, 80f, 60f), "No")) {
 				finished = true;
 				isSurrender = false;
 				StartCoroutine (SendMsg ("Send Surrender message from " + GUIQuabetix.username + " to " + GUIQuabetix.opponent));
 			}
 		}
 		if (finished && !isStalemate && messagenabler) {
-			GUI.Label (new Rect ((float)(widthLimit / 2 - 200), (float)(num / 2 - 150), 400f, 300f), string.Empty, "box");
-			GUI.Label (new Rect ((float)(widthLimit / 2 - 150), (float)(num / 2 - 100), 300f, 200f), winner + " is the winner.\n\nDo you want to start a new game?");
-			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 100), (float)(num / 2 + 60), 80f, 60f), "Yes")) {
+			GUI.Label (new Rect (widthLimit / 2 - 200, heightLimit / 2 - 150, 400f, 300f), string.Empty, "box");
+			GUI.Label (new Rect (widthLimit / 2 - 150, heightLimit / 2 - 100, 300f, 200f), winner + " is the winner.\n\nDo you want to start a new game?");
+			if (GUI.Button (new Rect (widthLimit / 2 - 100, heightLimit / 2 + 60, 80f, 60f), "Yes")) {
 				finished = false;
 				// The round is credited to the winner, and the loser moves first in the next game.
 				if (winner == GUISettingss.player1) {
@@ -385,7 +380,7 @@ public class GUINavegation : MonoBehaviour
 				// state.
 				Application.LoadLevel (Application.loadedLevelName);
 			}
-			if (GUI.Button (new Rect ((float)(widthLimit / 2 + 20), (float)(num / 2 + 60), 80f, 60f), "No")) {
+			if (GUI.Button (new Rect (widthLimit / 2 + 20, heightLimit / 2 + 60, 80f, 60f), "No")) {
 				finished = true;
 				// Clearing messagenabler hides every dialog of this component until Start runs
 				// again after a scene load.
@@ -406,9 +401,9 @@ public class GUINavegation : MonoBehaviour
 		// A draw credits no round and leaves currentplayer unchanged. The rest matches the win
 		// dialog.
 		if (finished && isStalemate && messagenabler) {
-			GUI.Label (new Rect ((float)(widthLimit / 2 - 200), (float)(num / 2 - 150), 400f, 300f), string.Empty, "box");
-			GUI.Label (new Rect ((float)(widthLimit / 2 - 150), (float)(num / 2 - 100), 300f, 200f), "The match ended in draw.\n\nDo you want to start a new game?");
-			if (GUI.Button (new Rect ((float)(widthLimit / 2 - 100), (float)(num / 2 + 60), 80f, 60f), "Yes")) {
+			GUI.Label (new Rect (widthLimit / 2 - 200, heightLimit / 2 - 150, 400f, 300f), string.Empty, "box");
+			GUI.Label (new Rect (widthLimit / 2 - 150, heightLimit / 2 - 100, 300f, 200f), "The match ended in draw.\n\nDo you want to start a new game?");
+			if (GUI.Button (new Rect (widthLimit / 2 - 100, heightLimit / 2 + 60, 80f, 60f), "Yes")) {
 				finished = false;
 				isStalemate = false;
 				if (GUISettingss.selectionMode == 2) {
@@ -436,7 +431,7 @@ public class GUINavegation : MonoBehaviour
 				GUISettingss.round++;
 				Application.LoadLevel (Application.loadedLevelName);
 			}
-			if (GUI.Button (new Rect ((float)(widthLimit / 2 + 20), (float)(num / 2 + 60), 80f, 60f), "No")) {
+			if (GUI.Button (new Rect (widthLimit / 2 + 20, heightLimit / 2 + 60, 80f, 60f), "No")) {
 				finished = true;
 				isStalemate = false;
 				messagenabler = false;
@@ -455,7 +450,7 @@ public class GUINavegation : MonoBehaviour
 		}
 		// The label is shown between the LoadGame request and the arrival of the Game scene.
 		if (loading && Application.loadedLevelName != "Game") {
-			GUI.Label (new Rect ((float)(widthLimit - 160), (float)(num - 50), 160f, 50f), "Loading...", CustomText);
+			GUI.Label (new Rect (widthLimit - 160, heightLimit - 50, 160f, 50f), "Loading...", CustomText);
 		}
 	}
 	
@@ -487,19 +482,19 @@ public class GUINavegation : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator SendMsg (string msg)
 	{
-		WWWForm wWWForm = new WWWForm ();
-		wWWForm.AddField ("ajx_user", GUIQuabetix.userid);
-		wWWForm.AddField ("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
-		wWWForm.AddField ("ajx_last", GUIQuabetix.lastID);
-		wWWForm.AddField ("ajx_zone", 0);
-		wWWForm.AddField ("rnd", 36843314);
-		wWWForm.AddField ("ajx_line", msg);
-		wWWForm.AddField ("ajx_lbiu", "000");
-		wWWForm.AddField ("ajx_lclr", 0);
-		WWW wWW = new WWW (GUIQuabetix.servername + "aroom.php", wWWForm);
-		yield return wWW;
-		if (!string.IsNullOrEmpty (wWW.error)) {
-			print ("Error: " + wWW.error);
+		WWWForm form = new WWWForm ();
+		form.AddField ("ajx_user", GUIQuabetix.userid);
+		form.AddField ("ajx_name", GUIQuabetix.status + GUIQuabetix.username);
+		form.AddField ("ajx_last", GUIQuabetix.lastID);
+		form.AddField ("ajx_zone", 0);
+		form.AddField ("rnd", 36843314);
+		form.AddField ("ajx_line", msg);
+		form.AddField ("ajx_lbiu", "000");
+		form.AddField ("ajx_lclr", 0);
+		WWW hs_send = new WWW (GUIQuabetix.servername + "aroom.php", form);
+		yield return hs_send;
+		if (!string.IsNullOrEmpty (hs_send.error)) {
+			print ("Error: " + hs_send.error);
 		}
 	}
 	
@@ -523,10 +518,10 @@ public class GUINavegation : MonoBehaviour
 		// even if the server call fails.
 		GUISettingss.disabled = false;
 		GUIQuabetix.loggedin = false;
-		WWW wWW = new WWW (GUIQuabetix.servername + "logout.php?name=" + GUIQuabetix.userid);
-		yield return wWW;
-		if (!string.IsNullOrEmpty (wWW.error)) {
-			print ("Error: " + wWW.error);
+		WWW hs_out = new WWW (GUIQuabetix.servername + "logout.php?name=" + GUIQuabetix.userid);
+		yield return hs_out;
+		if (!string.IsNullOrEmpty (hs_out.error)) {
+			print ("Error: " + hs_out.error);
 		}
 	}
 	

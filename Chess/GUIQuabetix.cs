@@ -298,7 +298,7 @@ public virtual void Gotoplay (int turn)
 				}
 				else
 				{
-					string[] lines = hs_send.text.Split("\n"[0]);
+					string[] lines = hs_send.text.Split('\n');
 				
 					// The reply must have more than eight lines. Line 7 holds text like
 					// "ajx_user=parseInt('...');", and the id is left over after both fragments
@@ -378,7 +378,7 @@ public virtual void Gotoplay (int turn)
 			// returns -1 and Substring(0,-1) throws, which ends this Beam run.
 			lastID = result.Substring(0,result.IndexOf("^"));
 			result = result.Substring(result.IndexOf("^") + 1);
-			string statuslist = result.Substring(0,result.IndexOf("^")) + "|";
+			string messages = result.Substring(0,result.IndexOf("^")) + "|";
 			result = result.Substring(result.IndexOf("^") + 1)+ "|";
 	
 			UnityScript.Lang.Array lines = new UnityScript.Lang.Array();
@@ -434,24 +434,23 @@ public virtual void Gotoplay (int turn)
 			// Each message is read as "id*...#sender*text|", so the sender name sits between the
 			// first '#' and the next '*'. The loop stops at the first record that does not match
 			// this layout.
-			while (statuslist.Length > 1)
+			while (messages.Length > 1)
 			{
-				int idEnd = statuslist.IndexOf("*");
+				int idEnd = messages.IndexOf("*");
 				if (idEnd < 0) break;
-				string id = statuslist.Substring(0, idEnd);
-				statuslist = statuslist.Substring(idEnd + 1);
-				int nameStart = statuslist.IndexOf("#");
-				int nameEnd = statuslist.IndexOf("*");
+				string id = messages.Substring(0, idEnd);
+				messages = messages.Substring(idEnd + 1);
+				int nameStart = messages.IndexOf("#");
+				int nameEnd = messages.IndexOf("*");
 				if (nameStart < 0 || nameEnd <= nameStart) break;
-				string winner = statuslist.Substring(nameStart + 1, nameEnd - nameStart - 1);
-				statuslist = statuslist.Substring(nameEnd + 1);
-				int msgEnd = statuslist.IndexOf("|");
+				string sender = messages.Substring(nameStart + 1, nameEnd - nameStart - 1);
+				messages = messages.Substring(nameEnd + 1);
+				int msgEnd = messages.IndexOf("|");
 				if (msgEnd < 0) break;
-				string newmsg = statuslist.Substring(0, msgEnd);
-				statuslist = statuslist.Substring(msgEnd + 1);
-				string[] newmsgs = newmsg.Split (" "[0]);
+				string newmsg = messages.Substring(0, msgEnd);
+				messages = messages.Substring(msgEnd + 1);
 				
-				if (invited == winner)
+				if (invited == sender)
 				{
 					if (newmsg.IndexOf (protocol + " Invitation denied from " + invited + " to " + username) > -1)
 					{
@@ -461,7 +460,7 @@ public virtual void Gotoplay (int turn)
 					}
 				}
 				
-				if (invitedby == winner)
+				if (invitedby == sender)
 				if (newmsg.IndexOf (protocol + " Invitation cancelled from " + invitedby + " to " + username) > -1)
 				{
 					errorstring = "Invitation cancelled from " + invitedby;
@@ -469,13 +468,13 @@ public virtual void Gotoplay (int turn)
 					StartCoroutine (FadeMessage ());
 				}
 			
-				if (invited == winner)
+				if (invited == sender)
 				if (newmsg.IndexOf (protocol + " Invitation accepted from " + invited + " to " + username) > -1)
 				{
 					opponent = invited;
 					Gotoplay (1);
 				}
-				if (invited == winner && newmsg.StartsWith (protocol, StringComparison.Ordinal))
+				if (invited == sender && newmsg.StartsWith (protocol, StringComparison.Ordinal))
 					if (newmsg.IndexOf ("invitation to " + username) > -1)
 					{
 						opponent = invited;
@@ -493,33 +492,33 @@ public virtual void Gotoplay (int turn)
 				if (invited == string.Empty && invitedby == string.Empty && newmsg.StartsWith (protocol, StringComparison.Ordinal))
 				if (newmsg.IndexOf ("invitation to " + username) > -1)
 				{
-				invitedby = winner;
-				msgstring = "You have been invited to play online by " + winner + ".\n\nDo you want to accept this invitation?";
+				invitedby = sender;
+				msgstring = "You have been invited to play online by " + sender + ".\n\nDo you want to accept this invitation?";
 				}
 				
 				// While an invitation is pending with someone else, any further invitation is
 				// answered with a denial. The "&&" binds tighter than "||", so each half tests one
 				// pending slot.
-				if (invited != winner && invited != string.Empty ||
-					invitedby != winner && invitedby != string.Empty)
+				if (invited != sender && invited != string.Empty ||
+					invitedby != sender && invitedby != string.Empty)
 				{
 					if (newmsg.StartsWith (protocol, StringComparison.Ordinal))
 						if (newmsg.IndexOf ("invitation to " + username) > -1)
-								StartCoroutine (SendMsg (protocol 	+ " Invitation denied from " + username + " to " + winner));
+								StartCoroutine (SendMsg (protocol 	+ " Invitation denied from " + username + " to " + sender));
 				}
 				if (! newmsg.StartsWith (protocol, StringComparison.Ordinal))
 					if (newmsg.IndexOf ("invitation to " + username) > -1)
 					{
-					StartCoroutine (SendMsg (protocol 	+ " Different protocols from " + username + " to " + winner));
+					StartCoroutine (SendMsg (protocol 	+ " Different protocols from " + username + " to " + sender));
 					if (invited == string.Empty && invitedby == string.Empty)
 					{
-						errorstring = winner + " sent you an invitation from a different game version. Please make sure you have the latest version installed.";
+						errorstring = sender + " sent you an invitation from a different game version. Please make sure you have the latest version installed.";
 						StartCoroutine (FadeMessage ());
 					}
 					}	
 				
 				
-				if (invited == winner)
+				if (invited == sender)
 						if (newmsg.IndexOf (protocol + " Different protocols from " + invited + " to " + username) > -1)
 						{
 						errorstring = "Game versions are incompatible. Please make sure you have the latest game version installed.";
@@ -527,7 +526,7 @@ public virtual void Gotoplay (int turn)
 						StartCoroutine (FadeMessage ());
 						}
 				
-				if (winner == "quabeTix controller") 
+				if (sender == "quabeTix controller") 
 					if (newmsg.IndexOf ("Unallowed game version " + username) > -1)
 						{
 						errorstring = "You are now disconnected from the game server - Error 401";
