@@ -74,6 +74,4 @@ public class GUIInstructions : MonoBehaviour{
 		GUI.Label(new Rect(0, -textscroll, (width-160), 2000), instructions);
 		GUI.EndGroup();
 	}
-	public virtual void  Main () {
-	}
 }

@@ -613,10 +613,5 @@ public virtual void Gotoplay (int turn)
 			yield return new WaitForSeconds(2f);
 
     }
-
-	
-	public virtual void Main ()
-	{
-	}
 #endregion
 }

@@ -433,6 +433,4 @@ public class GUISettingss : MonoBehaviour {
 		isLoadedMatch = true;
 		isLoading = false;
 	}
-
-	public virtual void Main() {}
 } // class GUISettingss
