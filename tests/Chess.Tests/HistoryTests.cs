@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-// Jobs 8 to 11: the move list and clocks, undo and redo, saving and loading games.
+// The move list and clocks, undo and redo, saving and loading games.
 public class HistoryTests
 {
     [Fact]

@@ -1,6 +1,6 @@
 using Xunit;
 
-// Jobs 5 to 7: a match on one device, captures and special moves, check, mate and draw.
+// A match on one device, captures and special moves, check, mate and draw.
 public class MatchTests
 {
     [Fact]

@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
-// Job 19: two game programs play online through the chat room stand-in.
+// Two game programs play online through the chat room stand-in.
 public class OnlineTests
 {
     /// <summary>A game program driven command by command while its frames run.</summary>

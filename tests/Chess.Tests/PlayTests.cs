@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-// Jobs 1 to 4: the start, play against the computer by taps, its level and colour, drag and drop.
+// The start, play against the computer by taps, its level and colour, drag and drop.
 public class PlayTests
 {
     [Fact]

@@ -1,6 +1,6 @@
 using Xunit;
 
-// Jobs 14 to 18: instructions, about, the trial, the camera, the sounds.
+// Instructions, about, the trial, the camera, the sounds.
 public class ScreenTests
 {
     [Fact]

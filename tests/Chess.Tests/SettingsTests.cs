@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 3, 12 and 13: the computer's level, the settings and the Game button, keeping the game.
+// The computer's level, the settings and the Game button, keeping the game.
 public class SettingsTests
 {
     [Fact]
